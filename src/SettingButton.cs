@@ -1,0 +1,24 @@
+using Core;
+using Core.InGameCollection;
+using Core.UIs;
+using UnityEngine;
+
+public class SettingButton : BaseUI {
+
+    public void CallSettingPanel()
+    {
+        MusicAndSound.RunButtonFX();
+        // The current UI is destroyed and the state switched only once the fade reports, so the
+        // swap happens behind the fade.
+        Game.black.FadeChange += WaitDestroy;
+        Game.black.SetFade(UIs.UI.GetUIBG((int)ID.Setting));
+    }
+    public void WaitDestroy()
+    {
+        if (Game.curUI != null)
+        {
+            Game.curUI.Destroy();
+        }
+        Game.State = GameState.SETTING;
+    }
+}
