@@ -25,7 +25,7 @@ public class Bomber : Obstruct
         int gainScore = StartLocate.Count * 2;
         if (GraphicLimited.GraphicSpec < 3)
         {
-            var aa = UIs.UI.Create(UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
+            var aa = Core.UIs.UI.Create(Core.UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
             aa.Setting(themeBlockID, obj.transform.position, gainScore, 2);
         }
 

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core;
 using Core.UIs;
+using UserData = Core.UserData;
 
 public class EndGamePanel : BaseUI {
     /// <summary>

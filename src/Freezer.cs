@@ -94,7 +94,7 @@ using Blocks.Obstruct;
 			// The block's z rotation is passed so the trigger query matches how the block is
 			// turned.
 			float z = obj.transform.eulerAngles.z;
-			List<GameObject> hitPlayers = GetColliderInTrigger (z);
+			List<GameObject> hitPlayers = GetColliderInTrigger (z, false);
 			foreach (GameObject player in hitPlayers) {
 				BlockMovement movement = player.GetComponent<BlockMovement> ();
 				Rigidbody2D rigid = player.GetComponent<Rigidbody2D> ();

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using Core;
-using Core.InGameCollection;
+using static Core.InGameCollection;
 using Core.Items;
 using Core.UIs;
 
@@ -51,7 +51,7 @@ public class ItemShopPanel : BaseUI {
 	private void Awake() {
 		// Starts one screen height above so FadeIn can slide it down into place.
 		AllObject.localPosition = Vector3.up * Screen.height;
-		tutor = Startup.tutor;
+		tutor = InGameCollection.Startup.tutor;
 		// Keeps the shared tutorial overlay from resetting while this panel is open; cleared again
 		// in InDestroy.
 		tutor.ignoreReset = true;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Core;
-using Core.InGameCollection;
+using static Core.InGameCollection;
 using Core.UIs;
 using Pritaza;
 

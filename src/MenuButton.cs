@@ -60,7 +60,7 @@ public class MenuButton : BaseUI {
 	private void WaitDestroy(){
         // Player blocks are removed only when both the holder and its object exist, then the
         // reference is cleared.
-        if (UserData.Stage.PlayerBlocks != null && UserData.Stage.PlayerBlocks.obj!= null)
+        if (Core.UserData.Stage.PlayerBlocks != null && Core.UserData.Stage.PlayerBlocks.obj!= null)
         {
             Core.UserData.Stage.PlayerBlocks.Destroy();
             Core.UserData.Stage.PlayerBlocks = null;

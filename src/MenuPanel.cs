@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using Core;
-using Core.ErrorHandling;
 using Core.UIs;
 using UnityEngine;
 using UnityEngine.UI;
-using Firebase.RemoteConfig;
 
 public class MenuPanel : BaseUI
 {
@@ -149,7 +147,7 @@ public class MenuPanel : BaseUI
 
         farX = 0;
 
-        List<CharData> allChar = ConfigReader.GetAllCharDataByOrder();
+        List<CharData> allChar = ConfigReader.GetAllCharDataByOrder(true);
 
         CharData luckyChar = null;
 

@@ -11,7 +11,7 @@ public class PauseButton : BaseUI
     public void CallPausePanel()
     {
         // Pause is refused once the stage has ended.
-        if (UserData.Stage.outOfStage)
+        if (Core.UserData.Stage.outOfStage)
             return;
 
         MusicAndSound.RunButtonFX();

@@ -2,6 +2,7 @@ using Core;
 using Core.UIs;
 using UnityEngine;
 using UnityEngine.UI;
+using UserData = Core.UserData;
 
 public class PausePanel : BaseUI
 {

@@ -4,7 +4,10 @@ using UnityEngine;
 using Core.UIs;
 using UnityEngine.UI;
 using Core;
-using Core.InGameCollection;
+using static Core.InGameCollection;
+using UIs = Core.UIs;
+using UserData = Core.UserData;
+using Items = Core.Items;
 
 /// <summary>
 /// In-game HUD: builds score, depth and pause widgets, runs the block-destroy and time-attack star
@@ -107,7 +110,7 @@ public class PlayPanel : BaseUI {
         if (UseChecker) {
             DeltaTimeChecker.gameObject.SetActive(true);
         }
-        tutor = Startup.tutor;
+        tutor = InGameCollection.Startup.tutor;
 
         #region Setting Add on Canvas Size
         RectTransform adds = AddOnCanvas.GetComponent<RectTransform>();
@@ -124,7 +127,7 @@ public class PlayPanel : BaseUI {
             MusicAndSound.PlayMusic(Game.CurrentTheme.data.themeSong);
             BG.sprite = Game.StageBG;
         } else {
-            MusicAndSound.PlayMusic(Startup.ChallengeSong);
+            MusicAndSound.PlayMusic(InGameCollection.Startup.ChallengeSong);
             BG.sprite = Game.ChallengeBG;
         }
         #endregion
@@ -333,14 +336,14 @@ public class PlayPanel : BaseUI {
                 Game.isTutorState = true;
 
                 tutor.reset();
-                tutor.Turn();
+                tutor.Turn(true);
                 tutor.MoveToObj(UserData.Stage.ObstructBlocks[0].obj.transform);
                 tutor.TurnGodHand(true);
             }
         } else if(Game.CurrentWorld == 1 && Game.CurrentPart == 2 && isTime) {
             if (Game.getTutorState() == 1 && Game.tutorState == 0) {
                 Game.isTutorState = true;
-                tutor.Turn();
+                tutor.Turn(true);
                 tutor.MoveTo(Star.transform);
                 tutor.TurnGodHand(false);
                 // Pauses the clock at 90% of the first star's third of the time so the hint is
@@ -358,14 +361,14 @@ public class PlayPanel : BaseUI {
         } else if(Game.CurrentWorld == 1 && Game.CurrentPart == 4) {
         if (Game.getTutorState() == 2 && Game.tutorState == 0) {
                 Game.isTutorState = true;
-                tutor.Turn();
+                tutor.Turn(true);
                 tutor.MoveTo(BlockStars[0].transform);
                 tutor.TurnGodHand(false);
                 yield return new WaitForSeconds(3);
                 tutor.Clear();
                 tutor.reset(); 
                
-                tutor.Turn();
+                tutor.Turn(true);
                 tutor.MoveToObj(UserData.Stage.ObstructBlocks[0].obj.transform);
                 tutor.TurnGodHand(true);
                 Game.tutorState = 1;
@@ -382,7 +385,7 @@ public class PlayPanel : BaseUI {
             itemImage.sprite = Resources.Load<Sprite>("Images/UIs/Shop/UseItems/" + getfrom[3]);
            
             Game.isTutorState = true;
-            tutor.Turn();
+            tutor.Turn(true);
             tutor.MoveTo(itemButton.transform);
             tutor.TurnGodHand(true);
         }
@@ -410,14 +413,14 @@ public class PlayPanel : BaseUI {
                 yield return new WaitForEndOfFrame();
             }
             if (Game.tutorState == 2) {
-                tutor.Turn();
+                tutor.Turn(true);
                 tutor.MoveTo(BlockStars[0].transform);
                 tutor.TurnGodHand(false);
                 yield return new WaitForSeconds(3);
                 tutor.Clear();
                 tutor.reset();
 
-                tutor.Turn();
+                tutor.Turn(true);
                 tutor.MoveToObj(UserData.Stage.ObstructBlocks[1].obj.transform);
                 tutor.TurnGodHand(true);
                 Game.tutorState = 3;
@@ -427,7 +430,7 @@ public class PlayPanel : BaseUI {
                 yield return new WaitForEndOfFrame();
             }
             if (Game.tutorState == 4) {
-                tutor.Turn();
+                tutor.Turn(true);
                 tutor.MoveTo(BlockStars[0].transform);
                 tutor.TurnGodHand(false);
                 yield return new WaitForSeconds(3);

@@ -4,6 +4,7 @@ using UnityEngine;
 using CoreTools;
 using Blocks;
 using Core;
+using UserData = Core.UserData;
 
 /// <summary>
 /// Drives the hero's face animation from its own speed, from collisions and from game events, and
@@ -12,7 +13,7 @@ using Core;
 /// </summary>
 public class PlayerMovement : BlockMovement {
 
-    public enum EmoState : byte { IDLE, SLEEP, LUCKY, HURT, OVERHURT, ANGRY, POWER, SCARE, DEAD }
+    public enum EmoState : byte { IDLE, SLEEP, LUCKY, HURT, OVERHURT, ANGRY, POWER, SCARE, DEAD, Suppress, PUSHED }
     private Animator anim;
     private Rigidbody2D rigid;
     public bool isMove { get; private set; }
@@ -253,6 +254,14 @@ public class PlayerMovement : BlockMovement {
             case EmoState.DEAD:
                 anim.Play("dead");
                 State = EmoState.DEAD;
+                break;
+            case EmoState.Suppress:
+                anim.Play("power");
+                State = EmoState.Suppress;
+                break;
+            case EmoState.PUSHED:
+                anim.Play("hurt");
+                State = EmoState.PUSHED;
                 break;
         }
 

@@ -1,5 +1,5 @@
 using Core;
-using Core.InGameCollection;
+using static Core.InGameCollection;
 using Core.UIs;
 using UnityEngine;
 using UnityEngine.UI;

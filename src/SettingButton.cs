@@ -1,5 +1,5 @@
 using Core;
-using Core.InGameCollection;
+using static Core.InGameCollection;
 using Core.UIs;
 using UnityEngine;
 
@@ -11,7 +11,7 @@ public class SettingButton : BaseUI {
         // The current UI is destroyed and the state switched only once the fade reports, so the
         // swap happens behind the fade.
         Game.black.FadeChange += WaitDestroy;
-        Game.black.SetFade(UIs.UI.GetUIBG((int)ID.Setting));
+        Game.black.SetFade(Core.UIs.UI.GetUIBG((int)ID.Setting));
     }
     public void WaitDestroy()
     {

@@ -1,8 +1,9 @@
 using UnityEngine;
 using Core.UIs;
-using Core.InGameCollection;
+using static Core.InGameCollection;
 using UnityEngine.UI;
 using Core;
+using UIs = Core.UIs;
 
 
 public class SettingPanel : BaseUI {

@@ -1,4 +1,4 @@
-using Core.InGameCollection;
+using static Core.InGameCollection;
 using Core.UIs;
 using UnityEngine;
 using UnityEngine.UI;
@@ -47,7 +47,7 @@ public class ShopButton : BaseUI {
     public void RunShop()
     {
         MusicAndSound.RunButtonFX();
-        ShopPanel shop = (ShopPanel)UIs.UI.Create((int)ID.Shop, true);
+        ShopPanel shop = (ShopPanel)Core.UIs.UI.Create((int)ID.Shop, true);
         // select is handed on after creation, so ShopPanel must not read it inside Awake.
         shop.select = select;
     }

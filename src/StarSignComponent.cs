@@ -28,7 +28,7 @@ public class StarSignComponent : MonoBehaviour {
     /// away from the camera centre.
     /// </summary>
     public void Setting(GameObject setTarget) {
-        UserData.Stage.moveStar.Add(gameObject);
+        Core.UserData.Stage.moveStar.Add(gameObject);
         target = setTarget;
         startPoint = transform.position;
 

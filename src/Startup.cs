@@ -112,7 +112,7 @@ public class Startup : MonoBehaviour {
 			Core.Game.black = Core
 				.UIs
 				.UI
-				.Create (Core.UIs.UID.Blackboard)
+				.Create (Core.UIs.UID.Blackboard, true)
 				as BlackPanel;
 			
 			Core.InGameCollection.SplashUI.GetComponentInChildren <Canvas> ().enabled = true;

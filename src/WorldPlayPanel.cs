@@ -109,7 +109,7 @@ public class WorldPlayPanel : BaseUI
         {
             // Progress scales with stars earned. With a base of 100, for example, 75 of 150 stars
             // reports 50. Integer division rounds it down.
-            Dml.GameSocial.UpdateAchievementHelper(
+            Pritaza.GameSocial.UpdateAchievementHelper(
                 "com.selderio.star.candymastery",
                 Core.InGameCollection.GameSocialArchiveScoreBase * curStar / maxStar,
                 (bool success) =>
@@ -184,7 +184,7 @@ public class WorldPlayPanel : BaseUI
     {
         // Index 1 is the signed-in icon and index 0 the signed-out one; platformRanking needs at
         // least two entries.
-        if (Dml.GameSocial.IsAuthenticated())
+        if (Pritaza.GameSocial.IsAuthenticated())
         {
             rankingButtonImage.sprite = platformRanking[1];
             comLead.interactable = true;

@@ -91,7 +91,7 @@ namespace Core {
             return (LanguageLoader);
         }
 
-        public static string[] GetLanguageConfig(int[] topics) {
+        public static string[] GetLanguageConfig(params int[] topics) {
             string[] te = new string[topics.Length];
             for (int i = 0; i < topics.Length; i++) {
                 // Topics are indices into LanguageConfigName; an index outside the array throws.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Dml;
 
 namespace Core {
-        internal class InGameCollection {
+        internal partial class InGameCollection {
         public delegate void AddEvent();
         public static event AddEvent AddDebugEvent;
         /// <summary>

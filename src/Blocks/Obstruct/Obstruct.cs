@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using CoreTools;
+using UserData = Core.UserData;
 
 //障礙物
 namespace Blocks.Obstruct
@@ -302,7 +303,7 @@ namespace Blocks.Obstruct
             // The score popup is only shown on graphics spec below 3.
             if (GraphicLimited.GraphicSpec < 3)
             {
-                var aa = UIs.UI.Create(UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
+                var aa = Core.UIs.UI.Create(Core.UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
                 aa.Setting(themeBlockID, obj.transform.position, gainScore, 1);
             }
 

@@ -41,8 +41,8 @@ namespace Core.FrontFX {
 			Vector2[] uv = new Vector2[4];
 			int[] triangles = new int[6];
 			Color[] colors = new Color[4];
-			// Quad size is image pixels divided by OnePixel per axis.
-			Vector2 increase = new Vector2 (image.width / InGameCollection.OnePixel.x, image.height / InGameCollection.OnePixel.y);
+			// Quad size is the image size in pixels divided by OnePixel.
+			Vector2 increase = new Vector2 (image.width / InGameCollection.OnePixel, image.height / InGameCollection.OnePixel);
 			vertices [0] = new Vector3 (-increase.x / 2, increase.y / 2);
 			vertices [1] = new Vector3 (increase.x / 2, increase.y / 2);
 			vertices [2] = new Vector3 (increase.x / 2, -increase.y / 2);

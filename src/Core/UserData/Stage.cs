@@ -10,7 +10,6 @@ using UnityEngine.UI;
 using CoreTools;
 using Blocks.Obstruct;
 using Blocks.Player;
-using Tool;
 using Pritaza;
 namespace Core.UserData{
 	public class Stage{
