@@ -42,6 +42,7 @@ namespace UnityEngine
             }
             atEndOfFrame = false;
             inStep = false;
+            Input.EndFrame();
         }
 
         public static void Run(int frames, float deltaTime = 1f / 60f)

@@ -1,5 +1,5 @@
-// Stand-in for Unity's engine API: Input, Touch, TouchPhase and KeyCode. There is no mouse, touch
-// screen or keyboard, so no input is ever reported. Keeps values; no rendering, physics simulation,
+// Stand-in for Unity's engine API: Input, Touch, TouchPhase and KeyCode. There is no mouse or touch
+// screen, so no touch is ever reported; the host may release a key (the device's back key). Keeps values; no rendering, physics simulation,
 // audio or input.
 using System;
 
@@ -40,7 +40,14 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        public static bool GetKeyUp(KeyCode key) { return released == key; }
+
+        static KeyCode? released;
+
+        // Host side: the key is released during the next frame.
+        public static void ReleaseKey(KeyCode key) { released = key; }
+
+        internal static void EndFrame() { released = null; }
 
         // As in Unity, asking for a touch that is not there throws.
         public static Touch GetTouch(int index)

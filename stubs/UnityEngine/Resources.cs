@@ -2,6 +2,7 @@
 // no rendering or simulation. Text assets are read from Resources/<path>.txt beside the build output;
 // art is missing and answers a blank placeholder; prefabs are not here and answer null.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -18,6 +19,10 @@ namespace UnityEngine
 
     public static class Resources
     {
+        // Host side: prefabs and other assets that the host hands in by path, as Unity's asset
+        // database holds them; the tests hand in the prefabs of the screens they drive.
+        public static readonly Dictionary<string, Object> Supplied = new Dictionary<string, Object>();
+
         // The art that the scripts load without a type, by folder.
         static readonly (string folder, Type type)[] artFolders =
         {
@@ -30,6 +35,8 @@ namespace UnityEngine
 
         public static Object Load(string path)
         {
+            if (Supplied.TryGetValue(path, out Object supplied))
+                return supplied;
             TextAsset text = LoadText(path);
             if (text != null)
                 return text;
@@ -41,6 +48,8 @@ namespace UnityEngine
 
         public static T Load<T>(string path) where T : Object
         {
+            if (Supplied.TryGetValue(path, out Object supplied))
+                return supplied as T;
             if (typeof(T) == typeof(TextAsset))
                 return LoadText(path) as T;
             if (typeof(T) == typeof(GameObject))
