@@ -15,20 +15,6 @@ public static class MenuScene
         PlayerPrefs.SetInt("Tutor", 6);
         PlayerPrefs.SetInt("Tutor2", 4);
         Scene.Boot();
-        ((GameObject)Resources.Supplied["Startup/TutorialCanvas"]).transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
-        foreach (CharData cd in ConfigReader.GetAllCharData())
-        {
-            PlayerObjects po = Scene.Prefab<PlayerObjects>("Prefabs/Chars/" + cd.folder + "/char");
-            po.name = cd.folder;
-            po.shadow.AddComponent<SpriteRenderer>();
-            po.gameObject.AddComponent<Animator>();
-        }
-        DialogPanel dialog = ((GameObject)Resources.Supplied["Prefabs/UIs/DialogPanel"]).GetComponent<DialogPanel>();
-        dialog.YesButtonObj.AddComponent<UnityEngine.UI.Button>();
-        dialog.NoButtonObj.AddComponent<UnityEngine.UI.Button>();
-        GameObject strip = ((GameObject)Resources.Supplied["Prefabs/UIs/MenuPanel"]).GetComponent<MenuPanel>().refWorldSelect;
-        strip.AddComponent<Canvas>();
-        new GameObject("Worlds").AddComponent<RectTransform>().SetParent(strip.transform);
         Engine.Run(120);
         return (MenuPanel)Game.curUI;
     }

@@ -18,8 +18,8 @@ public static class PlayScene
     }
 
     // Boots to the menu. Beyond Scene.Boot: the world theme (a block shape for every cell pattern a
-    // piece can take), the character, the effects the stage loads once, the screens' buttons,
-    // toggles and texts, and hidden what the prefabs keep hidden. Panel fields that Scene wires with
+    // piece can take), the effects the stage loads once, the screens' buttons, toggles and texts,
+    // and hidden what the prefabs keep hidden. Panel fields that Scene wires with
     // a live panel of their own are switched off.
     public static MenuPanel Boot()
     {
@@ -32,10 +32,6 @@ public static class PlayScene
             if (cells.Count <= 5 && cells.Min(i => i % 4) == 0 && cells.Min(i => i / 4) == 0)
                 theme.data.blocks.Add(new BlockData { locates = cells.Select(i => new Vector2(i % 4, -(i / 4))).ToList(), material = new Material() });
         }
-        PlayerObjects player = Scene.Prefab<PlayerObjects>("Prefabs/Chars/" + ConfigReader.GetCharFolder(Game.useCharID) + "/char");
-        player.gameObject.AddComponent<PolygonCollider2D>();
-        player.gameObject.AddComponent<Animator>();
-        player.shadow.AddComponent<SpriteRenderer>();
         InGameCollection.BoxParticle = Fx("Prefabs/FXs/NormalBlockActivate");
         InGameCollection.StarParticle = Fx("Prefabs/FXs/GetStarBlock");
         InGameCollection.GetStarParticle = Fx("Prefabs/FXs/GetStar");
@@ -43,10 +39,6 @@ public static class PlayScene
         InGameCollection.CharWin = Fx("Animation/Chars_win/Char win");
         InGameCollection.PowerDown = Fx("Prefabs/FXs/star_dust");
 
-        ((GameObject)Resources.Supplied["Startup/TutorialCanvas"]).transform.GetChild(0).GetChild(0).gameObject.SetActive(false);
-        GameObject strip = Template("MenuPanel").GetComponent<MenuPanel>().refWorldSelect;
-        strip.AddComponent<Canvas>();
-        new GameObject("Worlds").AddComponent<RectTransform>().SetParent(strip.transform);
         StagePlayButton stage = ((GameObject)Resources.Supplied["Images/UIs/SelectPlay/" + ConfigReader.GetThemeData(1) + "/Prefabs/StagePlayButton"]).GetComponent<StagePlayButton>();
         for (int i = 0; i < 3; i++)
             Hide(stage.stars[i] = new GameObject("star" + i)).transform.SetParent(stage.transform);
@@ -59,9 +51,6 @@ public static class PlayScene
         PauseButton pause = Template("PauseButton").GetComponent<PauseButton>();
         Hide(pause.pp.gameObject);
         pause.gameObject.AddComponent<Button>();
-        DialogPanel dialog = Template("DialogPanel").GetComponent<DialogPanel>();
-        dialog.YesButtonObj.AddComponent<Button>();
-        dialog.NoButtonObj.AddComponent<Button>();
         EndGamePanel end = Template("EndGamePanel").GetComponent<EndGamePanel>();
         end.AddGoldOriginal.AddComponent<Text>();
         foreach (GameObject hidden in end.allGrads.Concat(new[] { end.Fail, end.NextEnabler }))

@@ -110,6 +110,23 @@ public static class Scene
         TutorialComponent tutor = Child(Child(tutorial, "Overlay").transform, "Tutor").AddComponent<TutorialComponent>();
         Wire(tutor, 1);
         tutor.mover.gameObject.AddComponent<Canvas>();
+        tutor.gameObject.SetActive(false);
+        // What the prefabs hold beyond their wired fields: the dialog's buttons, the menu's world
+        // strip and every character's body.
+        DialogPanel dialog = ((GameObject)Resources.Supplied["Prefabs/UIs/DialogPanel"]).GetComponent<DialogPanel>();
+        dialog.YesButtonObj.AddComponent<UnityEngine.UI.Button>();
+        dialog.NoButtonObj.AddComponent<UnityEngine.UI.Button>();
+        GameObject strip = ((GameObject)Resources.Supplied["Prefabs/UIs/MenuPanel"]).GetComponent<MenuPanel>().refWorldSelect;
+        strip.AddComponent<Canvas>();
+        Child(strip.transform, "Worlds");
+        foreach (CharData c in ConfigReader.GetAllCharData())
+        {
+            PlayerObjects body = Prefab<PlayerObjects>("Prefabs/Chars/" + c.folder + "/char");
+            body.name = c.folder;
+            body.shadow.AddComponent<SpriteRenderer>();
+            body.gameObject.AddComponent<Animator>();
+            body.gameObject.AddComponent<PolygonCollider2D>();
+        }
         new GameObject("EventSystem").AddComponent<EventSystem>();
         GameObject first = new GameObject("First");
         first.AddComponent<First>();

@@ -32,16 +32,6 @@ static class ShopScene
         items.itemReady.SetActive(false);
         foreach (GameObject b in new[] { items.buyBut.gameObject, items.playBut.gameObject, items.menuBut })
             b.AddComponent<Button>();
-        DialogPanel dialog = Template<DialogPanel>("DialogPanel");
-        dialog.YesButtonObj.AddComponent<Button>();
-        dialog.NoButtonObj.AddComponent<Button>();
-        foreach (CharData c in ConfigReader.GetAllCharData())
-        {
-            PlayerObjects body = Scene.Prefab<PlayerObjects>("Prefabs/Chars/" + c.folder + "/char");
-            body.shadow.AddComponent<SpriteRenderer>();
-            body.gameObject.AddComponent<Animator>();
-            body.gameObject.AddComponent<PolygonCollider2D>();
-        }
         Engine.Run(120);
     }
 
