@@ -42,7 +42,7 @@ public static class PlayScene
         StagePlayButton stage = ((GameObject)Resources.Supplied["Images/UIs/SelectPlay/" + ConfigReader.GetThemeData(1) + "/Prefabs/StagePlayButton"]).GetComponent<StagePlayButton>();
         for (int i = 0; i < 3; i++)
             Hide(stage.stars[i] = new GameObject("star" + i)).transform.SetParent(stage.transform);
-        Template("PlayPanel").GetComponent<PlayPanel>().Star.AddComponent<Image>();
+        Hide(Template("PlayPanel").GetComponent<PlayPanel>().Star).AddComponent<Image>();
         Template("WorldPlayPanel").GetComponent<WorldPlayPanel>().comPlay.gameObject.AddComponent<Animator>();
         Template("GoldPanel").GetComponent<GoldPanel>().cImage.sprite = new Sprite();
         foreach (string toggle in new[] { "MusicPause", "SoundPause", "VibratePause" })

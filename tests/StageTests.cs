@@ -57,6 +57,30 @@ public class StageTests : GameTest
         Assert.Equal("30", Assert.IsType<WorldPlayPanel>(Game.curUI).ChallengeText.text);
     }
 
+    // After a time attack, back through pause and menu, the challenge plays the plain kind: no clock
+    // and no stars to lose.
+    [Fact]
+    public void ChallengeAfterATimeAttackRunsWithNoClock()
+    {
+        PlayerPrefs.SetInt("Tutor", 5);
+        PlayerPrefs.SetInt("Tutor2", 3);
+        for (int part = 1; part <= 7; part++)
+            PlayerPrefs.SetInt("Star1-" + part, 3);
+        PlayScene.Story(2);
+        Assert.Equal(PlayType.TIME_ATTACK, Game.GameType);
+        Engine.Focus(false);
+        Game.curPauseUI.MenuLocate.gameObject.GetComponentInChildren<MenuButton>().GotoMenu();
+        Engine.Run(60);
+        ((WorldPlayPanel)Game.curUI).Play();
+        Engine.Run(120);
+        ((ItemShopPanel)Game.curOptionUI).Play();
+        PlayScene.Wait();
+        Assert.Equal(PlayMode.ENDLESS, Game.Mode);
+        Assert.Equal(PlayType.CLASSIC_STAGE, Game.GameType);
+        Assert.Equal("", ((PlayPanel)Game.curUI).BlockStars[2].text);
+        Assert.Equal(0, Game.star.GetValue());
+    }
+
     // Each kind pays its points per cell once: plain 1, bomb 2, push 3, freeze 2, star 4; every
     // block counts as destroyed.
     [Fact]
@@ -150,7 +174,7 @@ public class StageTests : GameTest
 
         Game.Mode = PlayMode.ENDLESS;
         Stage.SetPlayType();
-        Assert.Equal(type, Game.GameType);
+        Assert.Equal(PlayType.CLASSIC_STAGE, Game.GameType);
         Assert.Equal(new[] { -1, -1, -1 }, Game.starLine);
     }
 

@@ -22,7 +22,7 @@ namespace Core {
         // flow
         public static GameState State;
         public static PlayMode Mode;
-        // Endless mode never sets it, but Startup and PlayPanel still read it there.
+        // Stage.SetPlayType sets it for every stage; the challenge plays the plain kind.
         public static PlayType GameType = PlayType.CLASSIC_STAGE;
         public static int CurrentWorld = 1;
         public static int CurrentPart = 1;

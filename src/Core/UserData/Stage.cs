@@ -209,6 +209,8 @@ namespace Core.UserData{
 			if (Game.Mode == PlayMode.ENDLESS) {
 				for (int i = 0; i < 3; i++)
 					Game.starLine [i] = -1;
+				Game.GameType = PlayType.CLASSIC_STAGE;
+				Game.star.SetValue (0);
 				return;
 			}
 
