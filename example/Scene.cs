@@ -1,54 +1,14 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-// Every test starts from an empty scene, no supplied prefabs and saved data of its own, as a fresh
-// launch would, and leaves the player's saves as it found them.
-public abstract class GameTest : IDisposable
-{
-    readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
-
-    protected GameTest()
-    {
-        Engine.Reset();
-        Resources.Supplied.Clear();
-        PlayerPrefs.FilePath = prefs;
-        InGameCollection.allMaterials.Remove(21);
-        InGameCollection.allWorldImages.Clear();
-        Game.State = GameState.MENU;
-        Game.Mode = PlayMode.NORMAL;
-        Game.GameType = PlayType.CLASSIC_STAGE;
-        Game.CurrentWorld = 1;
-        Game.CurrentPart = 1;
-        Game.isDie = false;
-        Game.tutorState = 0;
-        Game.isTutorState = false;
-        Game.starText = "000";
-        Game.LoadSettingToggle();
-        Game.LoadLanguage();
-        Game.LoadGold();
-        Game.LoadGem();
-        Game.GetCharSave();
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
-        Resources.Supplied.Clear();
-        File.Delete(prefs);
-    }
-}
-
-// Builds what the engine's scenes and prefabs would hold: the tests hand these to the stand-in's
-// Resources, so the game's own code loads and instantiates them.
+// The host's part: builds what the editor's scenes and prefabs would hold, with blank art. The start
+// program and the tests hand these to the stand-in's Resources, so the game's own code loads and
+// instantiates them.
 public static class Scene
 {
     static GameObject assets;
