@@ -113,10 +113,11 @@ public static class PlayScene
         Wait();
     }
 
-    // The challenge button, then the item shop's play.
-    public static void Challenge()
+    // The challenge button on the stage list (booted to it when none is given), then the item
+    // shop's play.
+    public static void Challenge(WorldPlayPanel list = null)
     {
-        Worlds().Play();
+        (list ?? Worlds()).Play();
         Engine.Run(120);
         ((ItemShopPanel)Game.curOptionUI).Play();
         Wait();

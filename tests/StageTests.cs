@@ -71,10 +71,7 @@ public class StageTests : GameTest
         Engine.Focus(false);
         Game.curPauseUI.MenuLocate.gameObject.GetComponentInChildren<MenuButton>().GotoMenu();
         Engine.Run(60);
-        ((WorldPlayPanel)Game.curUI).Play();
-        Engine.Run(120);
-        ((ItemShopPanel)Game.curOptionUI).Play();
-        PlayScene.Wait();
+        PlayScene.Challenge((WorldPlayPanel)Game.curUI);
         Assert.Equal(PlayMode.ENDLESS, Game.Mode);
         Assert.Equal(PlayType.CLASSIC_STAGE, Game.GameType);
         Assert.Equal("", ((PlayPanel)Game.curUI).BlockStars[2].text);
