@@ -19,7 +19,7 @@ public class Bomber : Obstruct
 
     public override void GainScore()
     {
-        if (!TutorSet() || isStartBomb || touched || alreadyDestroy)
+        if (isStartBomb || touched || alreadyDestroy || !TutorSet())
             return;
         MusicAndSound.PlaySound(16);
         int gainScore = StartLocate.Count * 2;
@@ -94,7 +94,7 @@ public class Bomber : Obstruct
         for (int i = 0; i < pointC; i++)
         {
             // Signs stay hidden for traps until touched, and also when the mesh is empty.
-            if (mesh.vertexCount == 0 || AddOn == ObstructAddOn.TRAP)
+            if (mesh.vertexCount == 0 || (AddOn == ObstructAddOn.TRAP && !touched))
                 BombSigns[i].SetActive(false);
             else
                 BombSigns[i].SetActive(true);
@@ -136,7 +136,7 @@ public class Bomber : Obstruct
         Vector2[] mUVs = new Vector2[4];
         Color[] colors = new Color[4];
         int[] triangles = new int[6];
-        Texture2D thisSignTexture = (Texture2D)meshRender.material.GetTexture("_MainTex");
+        Texture2D thisSignTexture = (Texture2D)meshRender.sharedMaterial.GetTexture("_MainTex");
         // The sign's size is the texture size in pixels divided by OnePixel, so the sign shows at
         // native pixel scale.
         Vector2 thisSignTextureSize = new Vector2(thisSignTexture.width, thisSignTexture.height) / InGameCollection.OnePixel;

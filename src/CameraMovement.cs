@@ -31,7 +31,7 @@ public class CameraMovement : MonoBehaviour
             return;
         }
 
-        if (Go2Level != Level)
+        if (Go2Level != -Level)
         {
             moving = true;
             Go2Level = -Level;

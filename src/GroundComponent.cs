@@ -48,25 +48,24 @@ public class GroundComponent : MonoBehaviour
 
             isEndStep = true;
 
-            // Runs once for each contact. With several contacts, End is started and the effect is
-            // spawned more than once, and endCoroutine keeps only the last one.
+            // Each contact shows its touch effect; the end and the win effect start once.
             for (int i = 0; i < coll.contacts.Length; i++)
             {
                 Core.GraphicLimited.AddNewFX(Core.InGameCollection.touchParticle, coll.contacts[i].point, 0);
+            }
 
-                endCoroutine = StartCoroutine(End());
+            endCoroutine = StartCoroutine(End());
 
-                GameObject fx = GameObject.Instantiate(Core.InGameCollection.CharWin);
-                Object.Destroy(fx, 1.834f);
+            GameObject fx = GameObject.Instantiate(Core.InGameCollection.CharWin);
+            Object.Destroy(fx, 1.834f);
 
-                var tempPos = Core.UserData.Stage.PlayerBlocks.obj.transform.position;
-                tempPos.z = -2;
-                fx.transform.position = tempPos;
+            var tempPos = Core.UserData.Stage.PlayerBlocks.obj.transform.position;
+            tempPos.z = -2;
+            fx.transform.position = tempPos;
 
-                if (Core.Game.curUI is PlayPanel)
-                {
-                    (Core.Game.curUI as PlayPanel).StopTime();
-                }
+            if (Core.Game.curUI is PlayPanel)
+            {
+                (Core.Game.curUI as PlayPanel).StopTime();
             }
         }
     }

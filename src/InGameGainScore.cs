@@ -57,9 +57,9 @@ public class InGameGainScore : BaseUI {
         pos.y += Time.deltaTime * 1;
         transform.position = pos;
 
-        // The 0.25 offset keeps the fade slightly behind elapsed time, e.g. at 0.5 s v is 0.25;
-        // Lerp clamps negative v to the start colour.
-        float v = this.times[0] / this.times[1] - 0.25f;
+        // The text holds its colour for the first quarter, then fades out over the rest, e.g. at
+        // 0.5 s v is 1/3 and at the end 1; Lerp clamps negative v to the start colour.
+        float v = (this.times[0] / this.times[1] - 0.25f) / 0.75f;
         Color preColor = Color.Lerp(Color.black, Color.clear, v);
         this.text.color = Color.Lerp(thisScoreColor, LastColor, v);
         this.sadow.effectColor = preColor;

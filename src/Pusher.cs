@@ -21,7 +21,7 @@ using Blocks.Obstruct;
 		public override void GainScore ()
 		{
 			// Nothing is scored until TutorSet() returns true.
-			if (!TutorSet() || alreadyDestroy)
+			if (alreadyDestroy || !TutorSet())
 				return;
 
 			MusicAndSound.PlaySound (16);

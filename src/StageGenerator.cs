@@ -187,11 +187,10 @@ public class StageGenerator
             yield return p;
         }
 
-        // Endless mode keeps yielding from the last listed level forever; that index is not
-        // clamped.
+        // Endless mode keeps yielding from the last listed level forever, clamped as above.
         if (!canEnd)
         {
-            Block[][] lastBlock = StageType[blockStage[blockStage.Length - 1]];
+            Block[][] lastBlock = StageType[Mathf.Min(blockStage[blockStage.Length - 1], GetAllBlockType() - 1)];
             while (true)
             {
                 int[][] p = g.GenerateOne(W, DeepEachStage, lastBlock);

@@ -19,7 +19,7 @@ using Blocks.Obstruct;
 		public override void GainScore ()
 		{
 			// Once touched it scores nothing more.
-			if (!TutorSet() || touched || alreadyDestroy)
+			if (touched || alreadyDestroy || !TutorSet())
 				return;
 
 			// effect.

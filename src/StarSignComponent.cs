@@ -123,7 +123,7 @@ public class StarSignComponent : MonoBehaviour {
             if (xS < 0) {
                 break;
             }
-            Vector2 xP1 = Curve.GetBezierPoint(xS - 0.5f, allPoint, 0, allPoint.Length);
+            Vector2 xP1 = Curve.GetBezierPoint(xS - 1f / allPart, allPoint, 0, allPoint.Length);
             Vector2 xP2 = Curve.GetBezierPoint(xS, allPoint, 0, allPoint.Length);
             allPoints.Add(xP2);
             TPoints.AddRange(GeneratePair(i, xP2, xP1));

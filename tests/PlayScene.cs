@@ -32,6 +32,7 @@ public static class PlayScene
             if (cells.Count <= 5 && cells.Min(i => i % 4) == 0 && cells.Min(i => i / 4) == 0)
                 theme.data.blocks.Add(new BlockData { locates = cells.Select(i => new Vector2(i % 4, -(i / 4))).ToList(), material = new Material() });
         }
+        InGameCollection.touchParticle = Fx("Prefabs/FXs/touchPar");
         InGameCollection.BoxParticle = Fx("Prefabs/FXs/NormalBlockActivate");
         InGameCollection.StarParticle = Fx("Prefabs/FXs/GetStarBlock");
         InGameCollection.GetStarParticle = Fx("Prefabs/FXs/GetStar");

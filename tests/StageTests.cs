@@ -32,6 +32,21 @@ public class StageTests : GameTest
         Assert.True(Game.GetEnableNonEndless(1, 4));
     }
 
+    // A floor hit with several contact points ends the stage once, with one win effect, and leads
+    // to the results.
+    [Fact]
+    public void AFloorHitWithSeveralContactsEndsTheStageOnce()
+    {
+        PlayScene.Story(3);
+        PlayScene.FallTo(16);
+        GroundComponent ground = Engine.FindComponents<GroundComponent>().Single();
+        var hit = new Collision2D { transform = new GameObject("Player") { layer = 9 }.transform, contacts = new ContactPoint2D[2] };
+        typeof(GroundComponent).GetMethod("OnCollisionEnter2D", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ground, new object[] { hit });
+        Assert.Single(Engine.FindComponents<ParticleComponent>(), fx => fx.name.StartsWith("Char win") && fx.gameObject.activeInHierarchy);
+        Engine.Run(300);
+        Assert.IsType<EndGamePanel>(Game.curUI);
+    }
+
     // Job 6: the challenge button plays an endless stage through the item shop; giving up after a
     // fall shows the failed result, and the floor reached is the best and last, shown on the list.
     [Fact]
@@ -94,6 +109,11 @@ public class StageTests : GameTest
             Assert.Equal(score + kind.block.StartLocate.Count * kind.points, Game.Score.GetValue());
         }
         Assert.Equal(5, Game.BlockDestroy);
+        // A block cleared before the physics line reaches it no longer waits for the line.
+        Obstruct deep = Stage.ObstructBlocks.Values.First(b => b.GetType() == typeof(Obstruct) && b.line != -1);
+        deep.GainScore();
+        var listeners = (System.Action)typeof(Game).GetField("AddPhysicEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.DoesNotContain(listeners.GetInvocationList(), listener => listener.Target == deep);
     }
 
     // A collected star stays collected: its block is not placed again, the others are, and a
@@ -176,7 +196,8 @@ public class StageTests : GameTest
     }
 
     // The same seed builds the same stage; each level tiles every cell of its 5x8 chunks with its
-    // own pieces (the easiest up to 3 cells, the hardest from 4), and levels past the last clamp.
+    // own pieces (the easiest up to 3 cells, the hardest from 4), and levels past the last clamp,
+    // in the endless tail too.
     // The internal obstacle marks one piece every n rows, carrying the rest into the next chunk.
     [Fact]
     public void SeededGenerationRepeatsAndTilesEveryCell()
@@ -194,6 +215,10 @@ public class StageTests : GameTest
         }
         Assert.True(CoreTools.Converter.GetPattern(chunks[0]).GroupBy(id => id).All(piece => piece.Count() <= 3));
         Assert.True(chunks.Skip(1).All(c => CoreTools.Converter.GetPattern(c).GroupBy(id => id).All(piece => piece.Count() >= 4)));
+        var endless = StageGenerator.CreateStage(false, 1003, new[] { 0, 9 }, 8);
+        for (int i = 0; i < 4; i++)
+            Assert.True(endless.MoveNext());
+        Assert.Equal(40, CoreTools.Converter.GetPattern((int[][])endless.Current).Count);
 
         int[][] grid = chunks[0];
         var obstacle = new InternalObstacleGenrate(7, 9, 3);

@@ -192,6 +192,7 @@ namespace UnityEngine
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        public static int Min(int a, int b) { return Math.Min(a, b); }
 
         public static float Clamp(float value, float min, float max)
         {

@@ -50,8 +50,7 @@ namespace Blocks.Obstruct
             rigid.angularVelocity = 0;
             rigid.isKinematic = true;
             topLine = (int)locate.y;
-            // The subscription stays until TurnRigidOn activates the body, and it is never removed
-            // on destroy.
+            // The subscription stays until TurnRigidOn activates the body or the piece is destroyed.
             Game.AddPhysicEvent += TurnRigidOn;
             
             UpdateBlock(blockID, locate);
@@ -296,7 +295,7 @@ namespace Blocks.Obstruct
         /// </summary>
         public virtual void GainScore()
         {
-            if (!TutorSet() || touched || alreadyDestroy)
+            if (touched || alreadyDestroy || !TutorSet())
                 return;
             MusicAndSound.PlaySound(16);
             int gainScore = StartLocate.Count;
@@ -394,7 +393,9 @@ namespace Blocks.Obstruct
         public void InDestroy(bool instant)
         {
             // Instant removal drops the piece from the stage. The delayed path only removes the
-            // collider and leaves the dictionary entry in place.
+            // collider and leaves the dictionary entry in place. Either way the piece stops waiting
+            // for the physics line.
+            Game.AddPhysicEvent -= TurnRigidOn;
             if (instant)
             {
                 UnityEngine.Object.Destroy(obj);
