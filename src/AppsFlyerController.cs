@@ -65,7 +65,7 @@ public class AppsFlyerController : MonoBehaviour
 		eventValue.Add("af_transaction", transactionId);
 		eventValue.Add("af_product", productId);
 		eventValue.Add("af_title", productTitle);
-		eventValue.Add("af_revenue", productPrice.ToString());
+		eventValue.Add("af_revenue", productPrice.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		eventValue.Add("af_currency", productCurrency);
 		eventValue.Add("af_quantity", "1");
 		AppsFlyer.trackRichEvent("af_purchase", eventValue);

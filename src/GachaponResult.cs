@@ -32,7 +32,7 @@ public class GachaponResult : Core.UIs.BaseUI {
             return;
 
         // Unscaled time, so the reveal runs even while the game is paused.
-        curTime -= Time.fixedUnscaledDeltaTime;
+        curTime -= Time.unscaledDeltaTime;
 
         // The white cover fades out over 3 seconds, uncovering the character.
         front.color = Color.Lerp (clear, Color.white, curTime / maxTime);

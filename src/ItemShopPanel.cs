@@ -387,10 +387,10 @@ public class ItemShopPanel : BaseUI {
 	private void Update(){
 		if(fadeTime != -1000){
 				if(isOut){
-					// Subtracts the real time since the slide began every frame, not per-frame
-					// delta, so the slide ends well before maxTime; realtime keeps it moving when
+					// Subtracts the real time since the last frame; realtime keeps it moving when
 					// timeScale is 0.
 					fadeTime -= Time.realtimeSinceStartup - timeSave;
+					timeSave = Time.realtimeSinceStartup;
 					if (fadeTime > 0) {
 						// Lerp from 1366 toward 0 as fadeTime falls moves the panel up to 1366
 						// units.
@@ -407,6 +407,7 @@ public class ItemShopPanel : BaseUI {
 					}
 				}else{
 					fadeTime -= Time.realtimeSinceStartup - timeSave;
+					timeSave = Time.realtimeSinceStartup;
 					if (fadeTime > 0) {
 						float getScale = Mathf.Lerp (0,Screen.height,fadeTime / maxTime);
 						AllObject.localPosition = Vector2.up * getScale;

@@ -366,6 +366,7 @@ public class ShopPanel: BaseUI
 
 		// Uses real time, so the slide-out also runs while Time.timeScale is 0.
 		fadeTime -= Time.realtimeSinceStartup - timeSave;
+		timeSave = Time.realtimeSinceStartup;
 		if (fadeTime > 0)
 		{
 			// Goes from 0 (in view) to Screen.height as fadeTime drops. For example, with maxTime

@@ -45,13 +45,13 @@ public class ShopSlot : BaseUI {
 		// Shown price is the discounted cost with integer division, so 250 gems at 15% off shows
 		// 250*85/100 = 212.
 		priceText.text = Game.font.ConvertImageFont( "/gem" + ( goldCost * ( 100 - InGameCollection.CoinDiscountPercent ) / 100 ).ToString() );
-		// With no discount the old price and banner are hidden; otherwise ExtendText keeps
-		// whatever active state it already had.
+		// With no discount the old price and banner are hidden; otherwise both are shown.
 		if ( InGameCollection.CoinDiscountPercent == 0 ) {
 			oldPriceText.gameObject.SetActive( false );
 			ExtendText.gameObject.SetActive( false );
 		} else {
 			oldPriceText.gameObject.SetActive( true );
+			ExtendText.gameObject.SetActive( true );
 			oldPriceText.text = goldCost.ToString();
 			ExtendText.text = InGameCollection.CoinDiscountPercent + "% Discount";
 		}
@@ -195,10 +195,7 @@ public class ShopSlot : BaseUI {
 		ExtendText.gameObject.SetActive( false );
 		ItemImage.sprite = gachaponImage;
 		ItemImage.rectTransform.sizeDelta = new Vector2( gachaponImage.texture.width, gachaponImage.texture.height );
-		// Interactable is only ever turned off here, so a reused slot stays disabled once canBuy
-		// was false.
-		if ( !canBuy )
-			BuyButton.interactable = false;
+		BuyButton.interactable = canBuy;
 	}
 	/// <summary>
 	/// Character and capsule costs are read again from config here rather than taken from the
@@ -281,7 +278,7 @@ public class ShopSlot : BaseUI {
 			if ( Game.black.gameObject.activeSelf )
 				dBuyCoin.forceBlackClose = false;
 			string[] goldData = ConfigReader.GetGoldData( id );
-			int goldCost = int.Parse( goldData[ 1 ] );
+			int goldCost = int.Parse( goldData[ 1 ] ) * ( 100 - InGameCollection.CoinDiscountPercent ) / 100;
 			string goldType = int.Parse( goldData[ 0 ] ).ToString( "n0" );
 			if ( Game.Gem.GetValue() >= goldCost ) {
 				string[] languageText = ConfigReader.GetLanguageConfig( new int[] { 16, 11, 12 } );
@@ -372,7 +369,7 @@ public class ShopSlot : BaseUI {
 	void confirmCoinBuy() {
 		string[] data = ConfigReader.GetGoldData( id );
 		int goldType = int.Parse( data[ 0 ] );
-		int goldCost = int.Parse( data[ 1 ] );
+		int goldCost = int.Parse( data[ 1 ] ) * ( 100 - InGameCollection.CoinDiscountPercent ) / 100;
 		if ( Game.Gem.GetValue() >= goldCost ) {
 			Game.AddGold( goldType );
 			// Coins are added before gems are deducted; both happen only after the check passes.

@@ -147,7 +147,8 @@ public class WorldPlayPanel : BaseUI
         }
 
         // The leaderboard stays disabled while a sign-in is in progress. When no sign-in is
-        // running, the button state is set from the current authentication.
+        // running, a signed-out player has it disabled, and a signed-in one keeps the star gate
+        // and the tutorial's choice.
         if (Core.AdsSetting.LoginingGameSocial)
         {
             comLead.interactable = false;
@@ -187,7 +188,7 @@ public class WorldPlayPanel : BaseUI
         if (Pritaza.GameSocial.IsAuthenticated())
         {
             rankingButtonImage.sprite = platformRanking[1];
-            comLead.interactable = true;
+            comLead.interactable = comLead.interactable && curStar >= 20;
         }
         else
         {

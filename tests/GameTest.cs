@@ -19,6 +19,7 @@ public abstract class GameTest : IDisposable
         PlayerPrefs.FilePath = prefs;
         InGameCollection.allMaterials.Remove(21);
         InGameCollection.allWorldImages.Clear();
+        InGameCollection.CoinDiscountPercent = 0;
         Game.State = GameState.MENU;
         Game.Mode = PlayMode.NORMAL;
         Game.GameType = PlayType.CLASSIC_STAGE;

@@ -55,7 +55,7 @@ public class ItemTests : GameTest, IDisposable
         panel.SetRestart();
         Assert.False(panel.menuBut.activeSelf);
         panel.Play();
-        Engine.Run(60);
+        Engine.Run(61);
         Assert.True(panel == null);
     }
 

@@ -124,9 +124,12 @@ public static class PlayScene
         Wait();
     }
 
-    // The fade into the stage, then the end of the stage title's intro.
+    // The item shop's one-second slide-out when it is up, the fade into the stage, then the end of
+    // the stage title's intro.
     public static void Wait()
     {
+        if (Game.curOptionUI is ItemShopPanel shop && shop != null)
+            Engine.Run(61);
         Engine.Run(90);
         if (Game.curUI is PlayPanel)
             InGameCollection.Startup.stageTitleUI.QuickPlay();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Core;
@@ -162,12 +163,15 @@ public class ShopTests : GameTest
         Assert.True(ShopScene.Shows(panel, tabAfter));
     }
 
+    // A coin discount takes its percent off the gems the pack costs.
     [Theory]
-    [InlineData(10, 0, 1000, 2)]
-    [InlineData(9, 0, 0, 1)]
-    [InlineData(10, 1, 0, 2)]
-    public void CoinPackCostsGems(int gems, int spent, int goldAfter, int tabAfter)
+    [InlineData(10, 0, 1000, 2, 0)]
+    [InlineData(9, 0, 0, 1, 0)]
+    [InlineData(10, 1, 0, 2, 0)]
+    [InlineData(5, 0, 1000, 2, 50)]
+    public void CoinPackCostsGems(int gems, int spent, int goldAfter, int tabAfter, int discount)
     {
+        InGameCollection.CoinDiscountPercent = discount;
         ShopScene.Boot();
         ShopScene.Balance(0, gems);
         ShopPanel panel = ShopScene.Open();
@@ -180,6 +184,25 @@ public class ShopTests : GameTest
         Assert.Equal(goldAfter, Game.Gold.GetValue());
         Assert.Equal(goldAfter > 0 ? 0 : gems - spent, Game.Gem.GetValue());
         Assert.True(ShopScene.Shows(panel, tabAfter));
+    }
+
+    // The purchase's revenue goes to attribution with a point, whatever the device's locale.
+    [Fact]
+    public void PurchaseRevenueIsSentWithAPoint()
+    {
+        CultureInfo locale = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            new GameObject("AppsFlyer").AddComponent<AppsFlyerController>().IAPSendEcommerce("t1", "gem0", new ProductDetails { title = "Gems", priceAmount = 1.99, currencyCode = "USD" });
+            Assert.Contains("af_revenue=1.99,", AppsFlyer.Sent.Last());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = locale;
+        }
     }
 
     [Fact]

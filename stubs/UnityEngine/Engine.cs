@@ -414,15 +414,14 @@ namespace UnityEngine
 
         public static float time { get { return (float)scaledTime; } }
         public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1;
         public static float realtimeSinceStartup { get { return (float)unscaledTime; } }
-
-        // Unity's fixed step, 0.02 s, which time scale does not touch.
-        public static float fixedUnscaledDeltaTime { get { return 0.02f; } }
 
         internal static void Advance(float dt)
         {
             unscaledTime += dt;
+            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             scaledTime += deltaTime;
         }
@@ -432,6 +431,7 @@ namespace UnityEngine
             scaledTime = 0;
             unscaledTime = 0;
             deltaTime = 0;
+            unscaledDeltaTime = 0;
             timeScale = 1;
         }
     }
