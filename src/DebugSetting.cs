@@ -38,4 +38,9 @@ public class DebugSetting : MonoBehaviour
         }
         canvas.worldCamera = Camera.main;
     }
+
+    void OnDestroy()
+    {
+        Core.InGameCollection.AddDebugEvent -= SetUpdate;
+    }
 }

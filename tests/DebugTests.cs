@@ -14,7 +14,7 @@ public class DebugTests : GameTest, System.IDisposable
     }
 
     // Job 19: messages are dropped until the overlay is up; then it shows the ten latest, one a
-    // line, on the main camera.
+    // line, on the main camera, until it is destroyed.
     [Fact]
     public void OverlayShowsTheTenLatestMessages()
     {
@@ -31,5 +31,12 @@ public class DebugTests : GameTest, System.IDisposable
 
         Assert.Equal(string.Concat(Enumerable.Range(3, 10).Select(i => "m" + i + "\n")), overlay.t.text);
         Assert.Same(cam, overlay.GetComponent<Canvas>().worldCamera);
+
+        // Once the overlay is gone, messages no longer reach it.
+        string shown = overlay.t.text;
+        Object.Destroy(overlay.gameObject);
+        Engine.Step();
+        InGameCollection.SetDebug("m13");
+        Assert.Equal(shown, overlay.t.text);
     }
 }

@@ -229,6 +229,18 @@ public class StageTests : GameTest
         Marked(grid, next, 1, 4, 7);
     }
 
+    // A block's outline goes once round its corners, even when an edge is given twice; the corner
+    // it starts from closes the loop.
+    [Fact]
+    public void BlockOutlineTakesEachEdgeOnce()
+    {
+        var tool = new CoreTools.ObstructTool(new List<Vector2> { Vector2.zero }, 5);
+        Vector2 a = new Vector2(0, 0), b = new Vector2(1, 0), c = new Vector2(1, 1), d = new Vector2(0, 1);
+        foreach (var (p0, p1) in new[] { (a, b), (a, b), (b, c), (c, d), (d, a) })
+            tool.SetPair(p0, p1);
+        Assert.Equal(new[] { b, c, d, a }, tool.GetPolyPair());
+    }
+
     static int[][][] Generate(int seed)
     {
         var chunks = new List<int[][]>();

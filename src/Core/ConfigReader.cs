@@ -108,12 +108,15 @@ namespace Core {
         }
 
         public static string GetCharFolder(int charID) {
-            // Unlike the other readers, this one does not unload the loaded config asset.
             TextAsset charConfig = Resources.Load("AllConfigs/CharConfig") as TextAsset;
 
-            return (ConfigReader.GetConfigData(charConfig.text, new string[]{
+            string result = ConfigReader.GetConfigData(charConfig.text, new string[]{
                 charID.ToString()
-            })[0]);
+            })[0];
+
+            Resources.UnloadAsset(charConfig);
+
+            return (result);
         }
 
         public static GameObject GetCharForUse(int charID) {
@@ -224,9 +227,11 @@ namespace Core {
         public static int GetTotalGoldData() {
             TextAsset coinConfig = Resources.Load("AllConfigs/CoinConfig") as TextAsset;
 
-            return (
-                int.Parse(ConfigReader.GetConfigData(coinConfig.text, new string[] { "total" })[0])
-            );
+            int total = int.Parse(ConfigReader.GetConfigData(coinConfig.text, new string[] { "total" })[0]);
+
+            Resources.UnloadAsset(coinConfig);
+
+            return (total);
         }
 
         public static string[] GetGoldData(int GoldID) {
@@ -317,6 +322,8 @@ namespace Core {
                 "total"
             })[0]);
 
+            Resources.UnloadAsset(itemConfig);
+
             return (total);
         }
 
@@ -330,7 +337,7 @@ namespace Core {
 
             // Returns null for ids past the end; negative ids are not checked and yield an array
             // of nulls.
-            if (id >= total) { return (null); }
+            if (id >= total) { Resources.UnloadAsset(itemConfig); return (null); }
 
             string[] topics = new string[] {
                 id + "name",
@@ -341,7 +348,11 @@ namespace Core {
                 id + "price"
             };
             
-            return (ConfigReader.GetConfigData(itemConfig.text, topics));
+            string[] result = ConfigReader.GetConfigData(itemConfig.text, topics);
+
+            Resources.UnloadAsset(itemConfig);
+
+            return (result);
         }
 
         public static int GetTotalGachapon() {
@@ -350,6 +361,8 @@ namespace Core {
             int total = int.Parse(ConfigReader.GetConfigData(gachaponConfig.text, new string[]{
                 "total"
             })[0]);
+
+            Resources.UnloadAsset(gachaponConfig);
 
             return (total);
         }
@@ -362,7 +375,7 @@ namespace Core {
                 "total"
             })[0]);
 
-            if (id >= total) { return (null); }
+            if (id >= total) { Resources.UnloadAsset(gachaponConfig); return (null); }
 
             string[] topics = new string[] {
                 id + "name" + LanguageSelect,
@@ -372,7 +385,11 @@ namespace Core {
                 id + "image"
             };
 
-            return (ConfigReader.GetConfigData(gachaponConfig.text, topics));
+            string[] result = ConfigReader.GetConfigData(gachaponConfig.text, topics);
+
+            Resources.UnloadAsset(gachaponConfig);
+
+            return (result);
         }
 
         /// <summary>

@@ -38,9 +38,8 @@ namespace Core {
         }
 
         public static void StopMusic() {
-            // Destroys only the AudioSource component; the GameObject created for it stays in the
-            // scene.
-            GameObject.Destroy(MusicSource);
+            // Destroys the GameObject created for the source, with the source on it.
+            GameObject.Destroy(MusicSource.gameObject);
         }
 
         public static void TurnMusic(bool isOn) {

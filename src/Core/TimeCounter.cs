@@ -38,14 +38,14 @@ namespace Core
         {
             // reference null, create dummy object will call coroutine
             dummyClass = new GameObject("Wait Time").AddComponent<RunClass>();
-            // Calling Wait again overwrites dummyClass, so the earlier coroutine destroys the
-            // newer host object.
             dummyClass.StartCoroutine(Waiting(w, param));
         }
 
         // coroutine internal
         IEnumerator Waiting(float w, object param)
         {
+            // Each wait keeps its own host object, so a later Wait does not replace it.
+            RunClass host = dummyClass;
             // core is this
             yield return new WaitForSeconds(w);
 
@@ -60,7 +60,7 @@ namespace Core
             }
 
             // destory obj
-            Object.Destroy(dummyClass.gameObject);
+            Object.Destroy(host.gameObject);
         }
 
     }
@@ -104,6 +104,8 @@ namespace Core
         // coroutine internal
         IEnumerator Waiting(float w, object param)
         {
+            // Each wait keeps its own host object, so a later Wait does not replace it.
+            RunClass host = dummyClass;
             // core is this
             yield return new WaitForSecondsRealtime(w);
 
@@ -116,7 +118,7 @@ namespace Core
             }
 
             // destory obj
-            Object.Destroy(dummyClass.gameObject);
+            Object.Destroy(host.gameObject);
         }
     }
 
@@ -159,6 +161,7 @@ namespace Core
         // coroutine internal
         IEnumerator Waiting(object param)
         {
+            RunClass host = dummyClass;
             // this is dummy wait for end of frame
             yield return null;
 
@@ -173,7 +176,7 @@ namespace Core
             }
 
             // destory obj
-            Object.Destroy(dummyClass.gameObject);
+            Object.Destroy(host.gameObject);
         }
     }
 }

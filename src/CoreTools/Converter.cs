@@ -18,8 +18,8 @@ namespace CoreTools {
                     temp_string += $"{pattern[i][j],4}";
                 }
                 temp_string += "\n";
-                Debug.Log(temp_string);
             }
+            Debug.Log(temp_string);
         }
 
         //2차원 -> 1차원

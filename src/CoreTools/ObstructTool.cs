@@ -70,7 +70,7 @@ namespace CoreTools {
             newPair.p0 = p0;
             newPair.p1 = p1;
 
-            if (!mPairs.Contains(newPair)) {
+            if (!mPairs.Exists(pair => pair.p0 == p0 && pair.p1 == p1)) {
                 mPairs.Add(newPair);
             }
         }
