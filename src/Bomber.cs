@@ -46,8 +46,8 @@ public class Bomber : Obstruct
         // isStartBomb stops a chain reaction from starting the countdown twice.
         if (isStartBomb || touched || alreadyDestroy)
             return;
-        // AddOn == 0 is the plain variant: it is removed at once without an explosion.
-        if (AddOn == 0 || AddOn == ObstructAddOn.TRAP)
+        // FREE is the plain variant: it is removed at once without an explosion.
+        if (AddOn == ObstructAddOn.FREE || AddOn == ObstructAddOn.TRAP)
         {
             MusicAndSound.PlaySound(4);
             InDestroy(instant);
@@ -81,7 +81,7 @@ public class Bomber : Obstruct
         isStartBomb = true;
         GraphicLimited.AddNewFX(InGameCollection.BombParticle, obj.transform.position, -2);
         MusicAndSound.PlaySound(2);
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(InGameCollection.BomberTimer);
         if (Game.VibrateOn == 1)
             Handheld.Vibrate();
         // This is the parameterless blast overload, not Destroy(bool).

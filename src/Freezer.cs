@@ -28,7 +28,7 @@ using Blocks.Obstruct;
 			// The score pop-up is skipped on graphic spec 3 and above; the score itself is still
 			// added.
 			if (GraphicLimited.GraphicSpec < 3) {
-				InGameGainScore PopUp = Core.UIs.UI.Create (34, false) as InGameGainScore;
+				InGameGainScore PopUp = Core.UIs.UI.Create (Core.UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
 				PopUp.Setting (themeBlockID, obj.transform.position, score, 2f);
 			}
 			

@@ -98,7 +98,7 @@ public class GroundComponent : MonoBehaviour
         Core.Game.black.FadeChange += new BlackPanel.ChangeEvent(GotoResult);
 
         Core.Items.Shop.SetAllSlotEmpty();
-        Core.Game.black.SetFade(Core.UIs.UI.GetUIBG(21));
+        Core.Game.black.SetFade(Core.UIs.UI.GetUIBG(Core.UIs.UID.Result));
 
         // Tutorial steps move forward only when the world, the stage part and both tutorial
         // counters match. The third step also resets tutorState.

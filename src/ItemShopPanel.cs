@@ -61,18 +61,18 @@ public class ItemShopPanel : BaseUI {
 		if (Core.Game.curOptionUI != null)
 			Core.Game.curOptionUI.Destroy();
 		Core.Game.curOptionUI = this;
-		(UI.Create(3, GoldLocate) as GoldPanel).SetImageParent(this.GoldLocate);
-		(UI.Create(38, GemLocate) as GemPanel).SetImageParent(this.GemLocate);
+		(UI.Create(UIType.GOLD_AMOUNT, GoldLocate) as GoldPanel).SetImageParent(this.GoldLocate);
+		(UI.Create(UIType.GEM_AMOUNT, GemLocate) as GemPanel).SetImageParent(this.GemLocate);
 		if (Core.Game.Mode == Core.PlayMode.CLASSIC) {
 			this.StageText.text = string.Format("Stage {0}", Core.Game.CurrentPart);
 		} else {
 			this.StageText.text = "Challenge";
 		}
         this.TopicText.text = ConfigReader.GetLanguageConfig (new int[] { 29 })[0];
-		ShopButton shopBut = UI.Create(5, ShopLocate) as ShopButton;
+		ShopButton shopBut = UI.Create(UIHope2.ShopButton, ShopLocate) as ShopButton;
 		shopBut.type = 0;
 		shopBut.select = 1;
-		ShopButton charBut = UI.Create(5, CharLocate) as ShopButton;
+		ShopButton charBut = UI.Create(UIHope2.ShopButton, CharLocate) as ShopButton;
 		charBut.type = 1;
 		charBut.select = 0;
 		StartCoroutine (setting ());
@@ -227,7 +227,7 @@ public class ItemShopPanel : BaseUI {
                     string countText = ConfigReader.GetLanguageConfig(new int[] {
                         11
                     })[0];
-					DialogPanel dialog = UI.Create(35, Core.Game.black.transform) as DialogPanel;
+					DialogPanel dialog = UI.Create(UID.Dialog, Core.Game.black.transform) as DialogPanel;
 					dialog.Setting("Error!", countText, string.Empty);
 					dialog.YesEvent += delegate () 
 					{
@@ -242,7 +242,7 @@ public class ItemShopPanel : BaseUI {
                         12
                     });
                     string Buy = string.Format(test[0], detailName.text);
-                    DialogPanel dialog = UI.Create(35, Core.Game.black.transform) as DialogPanel;
+                    DialogPanel dialog = UI.Create(UID.Dialog, Core.Game.black.transform) as DialogPanel;
                     dialog.Setting(Buy, test[1], test[2]);
                     dialog.YesEvent += delegate ()
                     {
@@ -257,7 +257,7 @@ public class ItemShopPanel : BaseUI {
             else
             {
                 string[] test = {};
-                DialogPanel dialog = UI.Create(35, Core.Game.black.transform) as DialogPanel;
+                DialogPanel dialog = UI.Create(UID.Dialog, Core.Game.black.transform) as DialogPanel;
 				// Leaves the dark overlay open so the coin shop opened from Yes can sit on top of
 				// it.
 				dialog.forceBlackClose = false;
@@ -295,7 +295,7 @@ public class ItemShopPanel : BaseUI {
 		rect.sizeDelta = new Vector2(768, 1366);
 		rect.localScale = Vector3.one;
 		rect.localPosition = Vector2.zero;
-		ShopPanel panel = UI.Create(31, Core.Game.black.transform) as ShopPanel;
+		ShopPanel panel = UI.Create(ID.Shop, Core.Game.black.transform) as ShopPanel;
 		panel.select = 2;
 		panel.inside = true;
 		panel.specialCase = true;
@@ -318,7 +318,7 @@ public class ItemShopPanel : BaseUI {
         if (Core.Game.curUI is WorldPlayPanel)
         {
             MusicAndSound.isMusicFadeOut = true;
-            UnityEngine.UI.Image temp = UI.GetUIBG(14);
+            UnityEngine.UI.Image temp = UI.GetUIBG(UIType.PLAY);
             if (Game.Mode == PlayMode.CLASSIC)
                 Core.Game.black.SetFade(temp, Core.Game.StageBG);
             else

@@ -39,11 +39,11 @@ public class MenuButton : BaseUI {
 		// Play and result go back to world select; any other state goes to the main menu.
 		if (Game.State == Core.GameState.PLAY || Game.State == Core.GameState.RESULT) {
 			setTarg = GameState.SELECT_WORLD;
-			temp = UI.GetUIBG (30);
+			temp = UI.GetUIBG (UID.SelectWorld);
 		} else {
 			Resources.UnloadUnusedAssets ();
 			setTarg = GameState.MENU;
-			temp = UI.GetUIBG (2);
+			temp = UI.GetUIBG (UID.Menu);
 		}
 		// From result the ad uses AdsSetting; elsewhere the interstitial controller shows the next
 		// one.

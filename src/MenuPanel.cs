@@ -100,8 +100,8 @@ public class MenuPanel : BaseUI
 
         // World selection is capped at 2 because only two world buttons are created above; a
         // stored value above 2 would index past allWorldSelect.
-        if (choose > 2)
-            choose = 2;
+        if (choose > InGameCollection.MaxWorld)
+            choose = InGameCollection.MaxWorld;
 
         Debug.Log("choose" + choose);
         Game.CurrentWorld = choose;

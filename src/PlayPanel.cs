@@ -332,7 +332,7 @@ public class PlayPanel : BaseUI {
 
         #region Tutorial
         if (Game.CurrentWorld == 1 && Game.CurrentPart == 1) {
-            if (Game.getTutorState() == 0 && Game.tutorState == 0) {
+            if (Game.getTutorState() == TutorState.INTRO && Game.tutorState == 0) {
                 Game.isTutorState = true;
 
                 tutor.reset();
@@ -341,7 +341,7 @@ public class PlayPanel : BaseUI {
                 tutor.TurnGodHand(true);
             }
         } else if(Game.CurrentWorld == 1 && Game.CurrentPart == 2 && isTime) {
-            if (Game.getTutorState() == 1 && Game.tutorState == 0) {
+            if (Game.getTutorState() == TutorState.GO_AFTER_CHOOSE && Game.tutorState == 0) {
                 Game.isTutorState = true;
                 tutor.Turn(true);
                 tutor.MoveTo(Star.transform);
@@ -359,7 +359,7 @@ public class PlayPanel : BaseUI {
                 Game.tutorState = 1;
             }
         } else if(Game.CurrentWorld == 1 && Game.CurrentPart == 4) {
-        if (Game.getTutorState() == 2 && Game.tutorState == 0) {
+        if (Game.getTutorState() == TutorState.GO_AFTER_FREE_ITEM && Game.tutorState == 0) {
                 Game.isTutorState = true;
                 tutor.Turn(true);
                 tutor.MoveTo(BlockStars[0].transform);
@@ -408,7 +408,7 @@ public class PlayPanel : BaseUI {
 
         // Stage 1-4 tutorial waits frame by frame while tutorState stays 1 or 3; other code must
         // advance it to 2 and 4.
-        if (Game.CurrentWorld == 1 && Game.CurrentPart == 4 && Game.getTutorState() == 2) {
+        if (Game.CurrentWorld == 1 && Game.CurrentPart == 4 && Game.getTutorState() == TutorState.GO_AFTER_FREE_ITEM) {
             while(Game.tutorState == 1) {
                 yield return new WaitForEndOfFrame();
             }

@@ -30,7 +30,7 @@ using Blocks.Obstruct;
 			int score = StartLocate.Count * 3;
 			
 			if (GraphicLimited.GraphicSpec < 3) {
-				InGameGainScore PopUp = Core.UIs.UI.Create (34, false) as InGameGainScore;
+				InGameGainScore PopUp = Core.UIs.UI.Create (Core.UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
 				PopUp.Setting (themeBlockID, obj.transform.position, score, 3f);
 			}
 			
@@ -96,14 +96,14 @@ using Blocks.Obstruct;
 						Rigidbody2D rigid = hit.GetComponent<Rigidbody2D> ();
 						// The force is a fixed 180 along the unit vector from block centre to hit,
 						// so strength does not depend on distance.
-						Vector2 getDirection = ((Vector2)hit.transform.position - ObstructionCenter).normalized * 180f;
+						Vector2 getDirection = ((Vector2)hit.transform.position - ObstructionCenter).normalized * InGameCollection.PusherPower;
 						rigid.AddForce (getDirection);
 						hit.GetComponent<PlayerMovement> ().SetByEvent (PlayerMovement.EmoState.PUSHED);
 						MusicAndSound.PlaySound (22);
 					}
 				} else {
 					Rigidbody2D rigid = hit.GetComponent<Rigidbody2D> ();
-					Vector2 getDirection = ((Vector2)hit.transform.position - ObstructionCenter).normalized * 180f;
+					Vector2 getDirection = ((Vector2)hit.transform.position - ObstructionCenter).normalized * InGameCollection.PusherPower;
 					rigid.AddForce (getDirection);
 				}
 			}

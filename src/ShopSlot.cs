@@ -213,7 +213,7 @@ public class ShopSlot : BaseUI {
 				Game.Change4Char();
 				break;
 			case ValueType.COIN:
-				DialogPanel dBuyChar2 = UI.Create( 35, Game.black.transform ) as DialogPanel;
+				DialogPanel dBuyChar2 = UI.Create( UID.Dialog, Game.black.transform ) as DialogPanel;
 				// When the dark overlay is already up, the dialog must not hide it on close,
 				// because the panel beneath still needs it.
 				if ( Game.black.gameObject.activeSelf )
@@ -238,7 +238,7 @@ public class ShopSlot : BaseUI {
 				}
 				break;
 			case ValueType.GEM:
-				DialogPanel dBuyChar1 = UI.Create( 35, Game.black.transform ) as DialogPanel;
+				DialogPanel dBuyChar1 = UI.Create( UID.Dialog, Game.black.transform ) as DialogPanel;
 				if ( Game.black.gameObject.activeSelf )
 					dBuyChar1.forceBlackClose = false;
 				string[] charConfigG = ConfigReader.GetCharConfig( thisChar.id, new string[] { "gem", ConfigReader.GetLanguageSelect.ToString() } );
@@ -274,7 +274,7 @@ public class ShopSlot : BaseUI {
 			}
 			break;
 		case StoreTab.COIN:
-			DialogPanel dBuyCoin = UI.Create( 35, Game.black.transform ) as DialogPanel;
+			DialogPanel dBuyCoin = UI.Create( UID.Dialog, Game.black.transform ) as DialogPanel;
 			if ( Game.black.gameObject.activeSelf )
 				dBuyCoin.forceBlackClose = false;
 			string[] goldData = ConfigReader.GetGoldData( id );
@@ -297,7 +297,7 @@ public class ShopSlot : BaseUI {
 		case StoreTab.GACHAPON:
 			switch ( pType ) {
 			case ValueType.COIN:
-				DialogPanel dBuyGacha1 = UI.Create( 35, Game.black.transform ) as DialogPanel;
+				DialogPanel dBuyGacha1 = UI.Create( UID.Dialog, Game.black.transform ) as DialogPanel;
 				if ( Game.black.gameObject.activeSelf )
 					dBuyGacha1.forceBlackClose = false;
 				string[] data1 = ConfigReader.GetGachaponData( id );
@@ -319,7 +319,7 @@ public class ShopSlot : BaseUI {
 				}
 				break;
 			case ValueType.GEM:
-				DialogPanel dBuyGacha2 = UI.Create( 35, Game.black.transform ) as DialogPanel;
+				DialogPanel dBuyGacha2 = UI.Create( UID.Dialog, Game.black.transform ) as DialogPanel;
 				if ( Game.black.gameObject.activeSelf )
 					dBuyGacha2.forceBlackClose = false;
 				string[] data2 = ConfigReader.GetGachaponData( id );

@@ -53,11 +53,11 @@ public class StagePlayButton : BaseUI {
 		// panel opens instead.
 		if ( Game.getTutorState() < 3 ) {
 			MusicAndSound.isMusicFadeOut = true;
-			Image bgImg = UI.GetUIBG( 14 );
+			Image bgImg = UI.GetUIBG( UIType.PLAY );
 			Game.black.SetFade( bgImg, Game.StageBG );
 			Game.black.FadeChange += WaitDestroy;
 		} else {
-			UI.Create( 40, true );
+			UI.Create( UIType.ITEM_SHOP, true );
 		}
 	}
 

@@ -37,7 +37,7 @@ using Blocks.Obstruct;
 			int score = StartLocate.Count * 4;
 			
 			if (GraphicLimited.GraphicSpec < 3) {
-				InGameGainScore PopUp = Core.UIs.UI.Create (34, false) as InGameGainScore;
+				InGameGainScore PopUp = Core.UIs.UI.Create (Core.UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
 				PopUp.Setting (themeBlockID, obj.transform.position, score, 4f);
 			}
 			

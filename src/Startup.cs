@@ -176,7 +176,7 @@ public class Startup : MonoBehaviour {
 					TrackerController.SendSceneView ("Challenge in world " + Core.Game.CurrentWorld);						
 					// Challenge runs get a fresh seed from 0 to 2147483646, since the int max is
 					// exclusive. Normal play reuses the stored seed, so its stages repeat.
-					Seed = UnityEngine.Random.Range (0, 2147483647);
+					Seed = UnityEngine.Random.Range (0, int.MaxValue);
 				}
 
 			    Core.UserData.Stage.CreateAllStage(Seed, 

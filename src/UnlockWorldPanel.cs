@@ -52,7 +52,7 @@ public class UnlockWorldPanel : BaseUI {
 		MusicAndSound.RunButtonFX();
 		// Balance is cast to long before comparing with the int cost.
 		long curCoin = ( long )Game.Gold.GetValue();
-		DialogPanel dialog = UI.Create( 35, Game.black.transform ) as DialogPanel;
+		DialogPanel dialog = UI.Create( UID.Dialog, Game.black.transform ) as DialogPanel;
 		int coin = Game.GetUnlockWorldCoinCost( world );
 		if ( curCoin >= coin ) {
 			string[] languageText = ConfigReader.GetLanguageConfig( new int[] { 9, 12, 4 } );
@@ -76,7 +76,7 @@ public class UnlockWorldPanel : BaseUI {
 		
 		MusicAndSound.RunButtonFX();
 		long curGem = ( long )Game.Gem.GetValue();
-		DialogPanel dialog = UI.Create( 35, Game.black.transform ) as DialogPanel;
+		DialogPanel dialog = UI.Create( UID.Dialog, Game.black.transform ) as DialogPanel;
 		int gem = Game.GetUnlockWorldGemCost( world );
 		if ( curGem >= gem ) {
 			string[] languageText = ConfigReader.GetLanguageConfig( new int[] { 9, 12, 4 } );
@@ -95,13 +95,13 @@ public class UnlockWorldPanel : BaseUI {
 	public void BuyGold() {
 		// Shop opens on the coin tab with inside set, so capsule animations are parented to the
 		// overlay.
-		ShopPanel shop = UI.Create( 31, Game.black.transform ) as ShopPanel;
+		ShopPanel shop = UI.Create( InGameCollection.ID.Shop, Game.black.transform ) as ShopPanel;
 		shop.select = 2;
 		shop.inside = true;
 	}
 
 	public void BuyGem() {
-		ShopPanel shop = UI.Create( 31, Game.black.transform ) as ShopPanel;
+		ShopPanel shop = UI.Create( InGameCollection.ID.Shop, Game.black.transform ) as ShopPanel;
 		shop.select = 1;
 		shop.inside = true;
 	}

@@ -74,7 +74,7 @@ public class WorldButton : BaseUI
         // The theme change and panel teardown wait for the black fade to cover the screen, so the
         // switch is never visible.
         Core.Game.black.FadeChange += new BlackPanel.ChangeEvent(WaitDestroy);
-        Core.Game.black.SetFade(UI.GetUIBG(30));
+        Core.Game.black.SetFade(UI.GetUIBG(UID.SelectWorld));
     }
 
     public void WaitDestroy()

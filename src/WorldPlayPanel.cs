@@ -37,22 +37,22 @@ public class WorldPlayPanel : BaseUI
         var tempBest = Core.ConfigReader.GetLanguageConfig(new int[] { 28 })[0];
         bestFloor.text = tempBest;
 
-        exit = UI.Create(19, MenuLocate) as MenuButton;
+        exit = UI.Create(UIType.MENU_BUTTON, MenuLocate) as MenuButton;
 
-        var gold = UI.Create(3, CoinLocate) as GoldPanel;
+        var gold = UI.Create(UIType.GOLD_AMOUNT, CoinLocate) as GoldPanel;
         gold.SetBG(true);
 
-        var gem = UI.Create(38, GemLocate) as GemPanel;
+        var gem = UI.Create(UIType.GEM_AMOUNT, GemLocate) as GemPanel;
         gem.SetBG(true);
 
-        var shop = UI.Create(5, ShopLocate) as ShopButton;
+        var shop = UI.Create(Core.InGameCollection.UIHope2.ShopButton, ShopLocate) as ShopButton;
         shop.type = 0;
         shop.select = 1;
 
         curStar = 0;
         int maxStar = 0;
         // Fixed at 50 stages per world, each worth at most 3 stars, so maxStar ends at 150.
-        for (int i = 0; i < 50; i++)
+        for (int i = 0; i < Core.InGameCollection.MaxPart; i++)
         {
             StagePlayButton temp = UI.Create(9, StageStorage) as StagePlayButton;
             temp.panel = this;
@@ -70,7 +70,7 @@ public class WorldPlayPanel : BaseUI
         }
 
         starScore.text = curStar + "/" + maxStar;
-        if (curStar >= 20)
+        if (curStar >= Core.InGameCollection.unlockChallengeByStar)
         {
             if ((Core.Game.CurrentWorld == 1) && (Core.Game.getTutorState2() == 0))
             {
@@ -81,7 +81,7 @@ public class WorldPlayPanel : BaseUI
             // tempStar4Unlock holds the star count from the previous visit. The unlock animation
             // plays only when that count was below 20 and is now at least 20. A value of -1, set
             // on world select, skips it.
-            if ((Core.Game.tempStar4Unlock < 20) && (Core.Game.tempStar4Unlock != -1))
+            if ((Core.Game.tempStar4Unlock < Core.InGameCollection.unlockChallengeByStar) && (Core.Game.tempStar4Unlock != -1))
             {
                 // Reparented three levels up so the animation is not clipped or moved by the stage
                 // list.
@@ -100,7 +100,7 @@ public class WorldPlayPanel : BaseUI
         }
         else
         {
-            UnlockChallenge.text = 20.ToString();
+            UnlockChallenge.text = Core.InGameCollection.unlockChallengeByStar.ToString();
         }
         // Saved so that the next visit can detect when the count crosses 20.
         Core.Game.tempStar4Unlock = curStar;
@@ -168,7 +168,7 @@ public class WorldPlayPanel : BaseUI
     {
         if ((Core.Game.CurrentWorld == 1) && (Core.Game.getTutorState2() == Core.TutorState2.UNLOCK_STAGE_BUTTON))
         {
-            DialogPanel yesnoUI = UI.Create(35, Core.Game.black.transform) as DialogPanel;
+            DialogPanel yesnoUI = UI.Create(UID.Dialog, Core.Game.black.transform) as DialogPanel;
 
             yesnoUI.Set2FixButton();
             var tutorString = Core.ConfigReader.GetLanguageConfig(new int[] { 15, 11 });
@@ -188,7 +188,7 @@ public class WorldPlayPanel : BaseUI
         if (Pritaza.GameSocial.IsAuthenticated())
         {
             rankingButtonImage.sprite = platformRanking[1];
-            comLead.interactable = comLead.interactable && curStar >= 20;
+            comLead.interactable = comLead.interactable && curStar >= Core.InGameCollection.unlockChallengeByStar;
         }
         else
         {
@@ -211,11 +211,11 @@ public class WorldPlayPanel : BaseUI
     {
         Core.MusicAndSound.RunButtonFX();
 
-        DialogPanel yesnoUI = UI.Create(35, Core.Game.black.transform) as DialogPanel;
+        DialogPanel yesnoUI = UI.Create(UID.Dialog, Core.Game.black.transform) as DialogPanel;
 
         var tutorString = Core.ConfigReader.GetLanguageConfig(new int[] { 6, 11 });
         // Stars still needed. This can be zero or negative if it is called after unlocking.
-        int tempGem = 20 - curStar;
+        int tempGem = Core.InGameCollection.unlockChallengeByStar - curStar;
         yesnoUI.Setting(string.Format(tutorString[0], "/star" + tempGem), tutorString[1], string.Empty);
         yesnoUI.YesEvent += new DialogPanel.AddEvent(QuitUnlock);
     }
@@ -228,13 +228,13 @@ public class WorldPlayPanel : BaseUI
     {
         Core.MusicAndSound.RunButtonFX();
         Core.Game.Mode = Core.PlayMode.ENDLESS;
-        UI.Create(40, true);
+        UI.Create(UIType.ITEM_SHOP, true);
     }
 
     public void LeaderBoard()
     {
         // The same 20-star gate as the challenge unlock.
-        if (curStar >= 20)
+        if (curStar >= Core.InGameCollection.unlockChallengeByStar)
         {
             UI.Create(43, Core.Game.black.transform);
         }

@@ -45,9 +45,9 @@ namespace Blocks.Obstruct
             meshRender.sortingLayerName = "ingame";
             obj.layer = 8;
             rigid = obj.AddComponent<Rigidbody2D>();
-            rigid.mass = 4;
-            rigid.angularDrag = 0;
-            rigid.angularVelocity = 0;
+            rigid.mass = InGameCollection.obstructMass;
+            rigid.angularDrag = InGameCollection.obstructAngularDrag;
+            rigid.angularVelocity = InGameCollection.obstructAngularVelocity;
             rigid.isKinematic = true;
             topLine = (int)locate.y;
             // The subscription stays until TurnRigidOn activates the body or the piece is destroyed.
@@ -113,7 +113,7 @@ namespace Blocks.Obstruct
 
         void UpdateBlock(int blockID, Vector2 locate)
         {
-            float C = 0.01f;
+            float C = InGameCollection.CollideDeeper;
             // Cells accumulate across calls, and a repeated cell is ignored.
             if (!StartLocate.Contains(locate))
                 StartLocate.Add(locate);
@@ -280,7 +280,7 @@ namespace Blocks.Obstruct
         {
             // The body activates once its top row is within 10 lines of the current physics line.
             // Setting topLine to -1 makes line report -1, which marks the piece as active.
-            if (topLine != -1 && topLine < UserData.Stage.CurrentPhysicLine + 10)
+            if (topLine != -1 && topLine < UserData.Stage.CurrentPhysicLine + InGameCollection.PhysicFromCurrent)
             {
                 rigid.isKinematic = false;
                 UserData.Stage.gatherHigh.Add(topLine);
@@ -324,7 +324,7 @@ namespace Blocks.Obstruct
             int tutorTutorState = Game.tutorState;
             if (mstate == -1 || mstate >= 5)
                 return true;
-            if (Game.CurrentWorld == 1 && Game.CurrentPart == 1 && mstate == 0)
+            if (Game.CurrentWorld == 1 && Game.CurrentPart == 1 && mstate == TutorState.INTRO)
             {
                 if (tutorTutorState == 0)
                 {
@@ -343,12 +343,12 @@ namespace Blocks.Obstruct
                     InGameCollection.Startup.tutor.Clear();
                 }
             }
-            else if (Game.CurrentWorld == 1 && Game.CurrentPart == 2 && mstate == 1)
+            else if (Game.CurrentWorld == 1 && Game.CurrentPart == 2 && mstate == TutorState.GO_AFTER_CHOOSE)
             {
                 if (tutorTutorState == 0)
                     return false;
             }
-            else if (Game.CurrentWorld == 1 && Game.CurrentPart == 4 && mstate == 2)
+            else if (Game.CurrentWorld == 1 && Game.CurrentPart == 4 && mstate == TutorState.GO_AFTER_FREE_ITEM)
             {
                 if (tutorTutorState == 0)
                     return false;
@@ -426,9 +426,9 @@ namespace Blocks.Obstruct
             {
                 List<Collider2D> colliderC;
                 if (addPlayer)
-                    colliderC = Physics2D.OverlapBoxAll(local + pos, Vector2.one * 2, angle, (1 << 8) | (1 << 9)).ToList();
+                    colliderC = Physics2D.OverlapBoxAll(local + pos, Vector2.one * InGameCollection.DetectRange, angle, (1 << 8) | (1 << 9)).ToList();
                 else
-                    colliderC = Physics2D.OverlapBoxAll(local + pos, Vector2.one * 2, angle, 1 << 8).ToList();
+                    colliderC = Physics2D.OverlapBoxAll(local + pos, Vector2.one * InGameCollection.DetectRange, angle, 1 << 8).ToList();
                 colliderC.Remove(collide);
 
                 // Union removes duplicate colliders; the second loop deduplicates their

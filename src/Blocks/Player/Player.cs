@@ -22,9 +22,9 @@ namespace Blocks.Player {
 			Vector3 lo = new Vector3 (0f, 3f, 10f);
 			obj.transform.position = lo;
 			Rigidbody2D rigid = obj.AddComponent<Rigidbody2D> ();
-			rigid.mass = 2f;
-			rigid.angularDrag = 0.025f;
-			rigid.angularVelocity = 0.025f;
+			rigid.mass = InGameCollection.playerMass;
+			rigid.angularDrag = InGameCollection.playerAngularDrag;
+			rigid.angularVelocity = InGameCollection.playerAngularVelocity;
 			movement = obj.AddComponent<PlayerMovement> ();
 			movement.setting (this, null, null, null);
 		}

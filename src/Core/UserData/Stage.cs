@@ -181,21 +181,21 @@ namespace Core.UserData{
 			SetObstablePattern ();
 			if (Game.CurrentWorld == 1 && Game.CurrentPart == 1) {
 				//第一個關卡第一次遊戲教學
-				if( Game.getTutorState() == 0 && Game.tutorState == 0){
+				if( Game.getTutorState() == TutorState.INTRO && Game.tutorState == 0){
 					InGameCollection.Startup.tutor.Turn (true);
 					InGameCollection.Startup.tutor.BlankBlack ();
 					InGameCollection.Startup.tutor.TurnGodHand (false);
 				}
 			}else if(Game.CurrentWorld == 1 && Game.CurrentPart == 2){
 				//第一個關卡死囚遊戲教學
-				if( Game.getTutorState() == 1 && Game.tutorState == 0){
+				if( Game.getTutorState() == TutorState.GO_AFTER_CHOOSE && Game.tutorState == 0){
 					InGameCollection.Startup.tutor.Turn (true);
 					InGameCollection.Startup.tutor.BlankBlack ();
 					InGameCollection.Startup.tutor.TurnGodHand (false);
 				}
 			}else if(Game.CurrentWorld == 1 && Game.CurrentPart == 4){
 				//第一個關卡星方塊遊戲教學
-				if( Game.getTutorState() == 2 && Game.tutorState == 0){
+				if( Game.getTutorState() == TutorState.GO_AFTER_FREE_ITEM && Game.tutorState == 0){
 					InGameCollection.Startup.tutor.Turn (true);
 					InGameCollection.Startup.tutor.BlankBlack ();
 					InGameCollection.Startup.tutor.TurnGodHand (false);
@@ -404,7 +404,7 @@ namespace Core.UserData{
 			gatherHigh.Clear ();
 			// Rows to add so that the loaded rows reach 15 past the lowest row reached; e.g.
 			// lowestHigh 10 and curLoadLv 20 gives 5 rows, which is 5 * mSize block ids.
-			int addLength = lowestHigh + 15 - curLoadLv;
+			int addLength = lowestHigh + InGameCollection.LoadFromCurrent - curLoadLv;
 			int value = addLength * mSize;
 			List<int> slice;
 
@@ -508,7 +508,7 @@ namespace Core.UserData{
 								StarCertify star = new StarCertify (type, new Vector2 (j, i), ObstructAddOn.NONE);
 								star.createStarSign (starSelect);
 								if (Game.CurrentWorld == 1 && Game.CurrentPart == 1 && starSelect == 0 
-									&& Game.getTutorState () == 0 && Game.tutorState == 0)
+									&& Game.getTutorState () == TutorState.INTRO && Game.tutorState == 0)
 									tutorBlock = star;
 								// Resets the column so that only one star is placed per pick.
 								curPos = -1;
@@ -704,7 +704,7 @@ namespace Core.UserData{
 		}
 
 		private static void createItemShop(){
-			ItemShopPanel its = UI.Create (40, true) as ItemShopPanel;
+			ItemShopPanel its = UI.Create (UIType.ITEM_SHOP, true) as ItemShopPanel;
 		}
 
 		private static void GotoResult(){
@@ -813,7 +813,7 @@ namespace Core.UserData{
 			if (Game.Gem.GetValue () >= gem) {
 				//寶石足夠
 				choiceTimer.stopTime = true;
-				DialogPanel dp = UI.Create (35,Game.black.transform) as DialogPanel;
+				DialogPanel dp = UI.Create (UID.Dialog,Game.black.transform) as DialogPanel;
 				dp.forceBlackClose = false;
 				string[] Tc = ConfigReader.GetLanguageConfig (22,11,12);
 				dp.Setting(string.Format(Tc [0],"/gem" + gem),Tc[1],Tc[2]);
@@ -823,7 +823,7 @@ namespace Core.UserData{
 			} else {
 				//花費寶石不夠
 				choiceTimer.stopTime = true;
-				DialogPanel dp = UI.Create (35,Game.black.transform) as DialogPanel;
+				DialogPanel dp = UI.Create (UID.Dialog,Game.black.transform) as DialogPanel;
 				dp.forceBlackClose = false;
 				string[] Tc = ConfigReader.GetLanguageConfig (22,10,12);
 				dp.Setting(string.Format(Tc [0],"/gem" + gem),Tc[1] +"/gem",Tc[2]);
@@ -838,7 +838,7 @@ namespace Core.UserData{
 			InGameCollection.Startup.StartCoroutine (WaitAdsRevive());
 		}
 		private static void gotoGemShop(){
-			ShopPanel ss = UI.Create (31,Game.black.transform) as ShopPanel;
+			ShopPanel ss = UI.Create (InGameCollection.ID.Shop,Game.black.transform) as ShopPanel;
 			ss.select = 1;
 			ss.inside = true;
 			ss.specialCase = true;
@@ -866,7 +866,7 @@ namespace Core.UserData{
 				TrackerController.SendEvent ("challenge", "cha" + Game.CurrentWorld.ToString ("00"), "retry", 0);
 				TrackerController.SendEvent ("challenge", "cha" + Game.CurrentWorld.ToString ("00"), "floor" + Game.Deep.GetValue (), 0);
 				Game.black.FadeChange += GotoResult;
-				Game.black.SetFade (UI.GetUIBG (21));
+				Game.black.SetFade (UI.GetUIBG (UID.Result));
 			} else {
 				TrackerController.SendEvent ("story_cleared", "story" + Game.CurrentWorld.ToString ("00") + "-" + Game.CurrentPart.ToString ("00"), "retry", 0);
 				//非無限模式
@@ -878,7 +878,7 @@ namespace Core.UserData{
 					Game.black.FadeChange += GotoStart;
 					Game.State = GameState.PLAY;
 				}
-				AdsSetting.SetInterstitialAds (UI.GetUIBG (30));
+				AdsSetting.SetInterstitialAds (UI.GetUIBG (InGameCollection.UIHope2.Fade2));
 			}
 			Time.timeScale = 1;
 			clearMoveStar ();
@@ -893,7 +893,7 @@ namespace Core.UserData{
 			if (!isStartGame || PlayerBlocks == null || PlayerBlocks.obj == null)
 				return;
 			//教學階段處理
-			if (Game.CurrentWorld == 1 && Game.CurrentPart == 1 && Game.getTutorState () == 0 && Game.tutorState == 1) {
+			if (Game.CurrentWorld == 1 && Game.CurrentPart == 1 && Game.getTutorState () == TutorState.INTRO && Game.tutorState == 1) {
 				InGameCollection.Startup.tutor.Turn (true);
 				InGameCollection.Startup.tutor.MoveToObj (tutorBlock.obj.transform);
 				InGameCollection.Startup.tutor.TurnGodHand (true);
