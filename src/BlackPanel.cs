@@ -202,9 +202,7 @@ public class BlackPanel : BaseUI
             // volume 0.5.
             float getTime = fadeTime[0] / fadeTime[1];
 
-            Color getColor = Color.Lerp(curColor, fadeIn ? inColor : outColor, getTime);
-
-            thisImage.color = getColor;
+            thisImage.color = Color.Lerp(curColor, fadeIn ? inColor : outColor, getTime);
 
             if (fadeIn && Core.MusicAndSound.MusicSource != null)
             {

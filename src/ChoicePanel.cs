@@ -64,7 +64,7 @@ public class ChoicePanel : Core.UIs.BaseUI {
     {
         isMain = false;
 
-        GemPanel p = Core.UIs.UI.Create (Core.UIs.UIType.GEM_AMOUNT, GemLocate) as GemPanel;
+        Core.UIs.UI.Create (Core.UIs.UIType.GEM_AMOUNT, GemLocate);
 
         realTime = Time.realtimeSinceStartup;
 

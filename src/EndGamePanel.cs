@@ -219,7 +219,7 @@ public class EndGamePanel : BaseUI {
             if (ScoreTime <= 0) {
                 remainScore -= ScoreStartTime;
 
-                GameObject newGoldx = Instantiate (AddGoldOriginal, new Vector3 (Random.Range (-1.5f, 1.5f), Random.Range (-0.2f, 0)) + AddGoldOriginal.transform.position, Quaternion.identity, transform) as GameObject;
+                GameObject newGoldx = Instantiate (AddGoldOriginal, new Vector3 (Random.Range (-1.5f, 1.5f), Random.Range (-0.2f, 0)) + AddGoldOriginal.transform.position, Quaternion.identity, transform);
 
                 newGoldx.SetActive (true);
 

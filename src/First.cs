@@ -36,8 +36,7 @@ public class First : MonoBehaviour
         {
             state++;
 
-            GameObject cam = Resources.Load<GameObject>("Startup/GameCamera");
-            GameObject go = Instantiate(cam);
+            GameObject go = Instantiate(Resources.Load<GameObject>("Startup/GameCamera"));
             go.GetComponent<Startup>().first = this.gameObject;
         }
     }

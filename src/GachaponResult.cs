@@ -48,7 +48,7 @@ public class GachaponResult : Core.UIs.BaseUI {
     public void Setting (Core.CharData charX)
     {
         
-        GameObject x = Instantiate (charX.prefabs) as GameObject;
+        GameObject x = Instantiate (charX.prefabs);
         x.transform.SetParent (CharLocate);
         PlayerObjects obj = x.GetComponent <PlayerObjects> ();
 

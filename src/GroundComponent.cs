@@ -84,8 +84,7 @@ public class GroundComponent : MonoBehaviour
     {
         if (Core.Game.curUI is PlayPanel)
         {
-            var temppp = Core.Game.curUI as PlayPanel;
-            temppp.pauseButtonComponent.interactable = false;
+            (Core.Game.curUI as PlayPanel).pauseButtonComponent.interactable = false;
         }
 
         (Core.UserData.Stage.PlayerBlocks.movement as PlayerMovement).Set2Win();

@@ -30,8 +30,6 @@ public class MusicToggle : BaseUI
         MusicAndSound.RunButtonFX();
         // Stored value is the inverse of isOn at callback time; the setting follows this
         // inversion.
-        bool newChoose = !toggle.isOn;
-
-        Game.SetMusic(newChoose);
+        Game.SetMusic(!toggle.isOn);
     }
 }

@@ -132,7 +132,7 @@ public class PausePanel : BaseUI
 
     void createItemShop()
     {
-        ItemShopPanel isp = UI.Create(InGameCollection.UIHope2.GeneralItemShop, true) as ItemShopPanel;
+        UI.Create(InGameCollection.UIHope2.GeneralItemShop, true);
     }
 
     private void WaitDestroy()

@@ -133,8 +133,8 @@ public class PlayPanel : BaseUI {
         #endregion
 
         #region Build Topic
-        UIs.UI.Create((int)ID.ScoreNumber, ScoreLocate);
-        UIs.UI.Create((int)ID.DeepNumber, DeepLocate);
+        UIs.UI.Create(ID.ScoreNumber, ScoreLocate);
+        UIs.UI.Create(ID.DeepNumber, DeepLocate);
         #endregion
 
         if (Game.Mode == PlayMode.NORMAL) {
@@ -380,8 +380,7 @@ public class PlayPanel : BaseUI {
             Game.tutorState++;
             itemButton.interactable = true;
             itemImage.gameObject.SetActive(true);
-            int ii = 1;
-            string[] getfrom = ConfigReader.GetItemShopData(ii);
+            string[] getfrom = ConfigReader.GetItemShopData(1);
             itemImage.sprite = Resources.Load<Sprite>("Images/UIs/Shop/UseItems/" + getfrom[3]);
            
             Game.isTutorState = true;
@@ -392,12 +391,12 @@ public class PlayPanel : BaseUI {
         #endregion
         // The pause button and panel are created only here, so Close and OnApplicationFocus need
         // StartGame to have run.
-        pause = (PauseButton)UIs.UI.Create((int)ID.Pause, PauseLocate);
+        pause = (PauseButton)UIs.UI.Create(ID.Pause, PauseLocate);
         pause.pp = this;
         pauseButtonComponent = pause.GetComponent<Button>();
 
         #region Setting Pause Panel
-        pauseP = (PausePanel)UIs.UI.Create((int)ID.PausePanel, true);
+        pauseP = (PausePanel)UIs.UI.Create(ID.PausePanel, true);
         pauseP.pp = this;
         pause.pause = pauseP.gameObject;
         pauseP.gameObject.SetActive(false);

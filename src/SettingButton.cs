@@ -11,7 +11,7 @@ public class SettingButton : BaseUI {
         // The current UI is destroyed and the state switched only once the fade reports, so the
         // swap happens behind the fade.
         Game.black.FadeChange += WaitDestroy;
-        Game.black.SetFade(Core.UIs.UI.GetUIBG((int)ID.Setting));
+        Game.black.SetFade(Core.UIs.UI.GetUIBG(ID.Setting));
     }
     public void WaitDestroy()
     {

@@ -37,19 +37,18 @@ public class SettingPanel : BaseUI {
         Game.LoadSettingToggle();
 
         #region Add Menu Button
-        exit = (MenuButton)UIs.UI.Create((int)ID.Menu, MenuLocate);
+        exit = (MenuButton)UIs.UI.Create(ID.Menu, MenuLocate);
         #endregion
 
         #region Add List Button
-        UIs.UI.Create((int)ID.SettingMusicToggle, MusicLocate);
-        UIs.UI.Create((int)ID.SettingSoundToggle, SoundLocate);
-        UIs.UI.Create((int)ID.SettingVibrateToggle, VibrateLocate);
-        UIs.UI.Create((int)ID.SettingMoreGame, MoreGameLocate);
+        UIs.UI.Create(ID.SettingMusicToggle, MusicLocate);
+        UIs.UI.Create(ID.SettingSoundToggle, SoundLocate);
+        UIs.UI.Create(ID.SettingVibrateToggle, VibrateLocate);
+        UIs.UI.Create(ID.SettingMoreGame, MoreGameLocate);
         #endregion
 
         #region  Setting Language
-        string curLang = ConfigReader.GetLanguageConfig(0)[0];
-        LanguageText.text = curLang;
+        LanguageText.text = ConfigReader.GetLanguageConfig(0)[0];
         LanguageImage.sprite = Resources.Load<Sprite>(ConfigReader.GetLanguageResourceString() + "/flag");
         #endregion
         #region Setting "Cake"

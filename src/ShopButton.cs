@@ -47,7 +47,7 @@ public class ShopButton : BaseUI {
     public void RunShop()
     {
         MusicAndSound.RunButtonFX();
-        ShopPanel shop = (ShopPanel)Core.UIs.UI.Create((int)ID.Shop, true);
+        ShopPanel shop = (ShopPanel)Core.UIs.UI.Create(ID.Shop, true);
         // select is handed on after creation, so ShopPanel must not read it inside Awake.
         shop.select = select;
     }

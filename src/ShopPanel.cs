@@ -73,11 +73,11 @@ public class ShopPanel: BaseUI
 
 		isMain = false;
 
-		GoldPanel goldSet = UI.Create ((int)UIList.BASE_GOLD, GoldLocate) as GoldPanel;
+		GoldPanel goldSet = UI.Create (UIList.BASE_GOLD, GoldLocate) as GoldPanel;
 		goldSet.SetPivot (0.5f);
 		goldSet.SetImageParent (GoldLocate);
 
-		GemPanel gemSet = UI.Create ((int)UIList.BASE_GEM, GemLocate) as GemPanel;
+		GemPanel gemSet = UI.Create (UIList.BASE_GEM, GemLocate) as GemPanel;
 		gemSet.SetPivot (0.5f);
 		gemSet.SetImageParent (GemLocate);
 
@@ -166,7 +166,7 @@ public class ShopPanel: BaseUI
 					continue;
 				}
 
-				ShopSlot slot = UI.Create((int)UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
+				ShopSlot slot = UI.Create(UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
 				slot.shop = this;
 
 				string[] data = ConfigReader.GetCharConfig(i, new string[]{(Core.ConfigReader.GetLanguageSelect).ToString(),"rank"});
@@ -180,14 +180,14 @@ public class ShopPanel: BaseUI
 				// a coin slot, a gem slot, both or neither.
 				if (data[0] != "0")
 				{
-					ShopSlot slot = UI.Create((int)UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
+					ShopSlot slot = UI.Create(UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
 					slot.shop = this;
 					slot.SetChar(i, 0, cd, data[2], ValueType.COIN,long.Parse(data[0]),data[3]);
 				}
 
 				if (data[1] != "0")
 				{
-					ShopSlot slot = UI.Create((int)UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
+					ShopSlot slot = UI.Create(UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
 					slot.shop = this;
 					slot.SetChar(i, 0, cd, data[2], ValueType.GEM,long.Parse(data[1]),data[3]);
 				}
@@ -203,7 +203,7 @@ public class ShopPanel: BaseUI
 
 			for (int i = 0 ; i < total ; i++)
 			{
-				ShopSlot slot = UI.Create((int)UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
+				ShopSlot slot = UI.Create(UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
 				slot.shop = this;
 
 				slot.SetCoin(i);
@@ -238,14 +238,14 @@ public class ShopPanel: BaseUI
 				{
 					if (data[1] != "0")
 					{
-						ShopSlot slot = UI.Create((int)UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
+						ShopSlot slot = UI.Create(UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
 						slot.shop = this;
 						slot.SetGachapon (i, ValueType.COIN, true);
 					}
 
 					if (data[2] != "0")
 					{
-						ShopSlot slot = UI.Create((int)UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
+						ShopSlot slot = UI.Create(UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
 						slot.shop = this;
 						slot.SetGachapon (i, ValueType.GEM, true);
 					}
@@ -254,14 +254,14 @@ public class ShopPanel: BaseUI
 				{
 					if (data[1] != "0")
 					{
-						ShopSlot slot = UI.Create((int)UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
+						ShopSlot slot = UI.Create(UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
 						slot.shop = this;
 						slot.SetGachapon (i, ValueType.COIN, false);
 					}
 
 					if (data[2] != "0")
 					{
-						ShopSlot slot = UI.Create((int)UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
+						ShopSlot slot = UI.Create(UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
 						slot.shop = this;
 						slot.SetGachapon (i, ValueType.GEM, false);
 					}
@@ -294,7 +294,7 @@ public class ShopPanel: BaseUI
 	{
 		if (IAPObject.noAds != null && !RemoteIAPController.GetInstance().IsPurchased(GameData.IAPNonConsumableProductsID[0]))
 		{
-			ShopSlot slot = UI.Create ((int)UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
+			ShopSlot slot = UI.Create (UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
 			slot.shop = this;
 			slot.SetNoAds(NoAdsImage);
 		}
@@ -310,7 +310,7 @@ public class ShopPanel: BaseUI
 			{
 				continue;
 			}
-			ShopSlot slot = UI.Create((int)UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
+			ShopSlot slot = UI.Create(UIList.SHOP_SLOT, StoreLocate) as ShopSlot;
 			slot.shop = this;
 			vd.slot = slot;
 			int i = Core.InGameCollection.AllGems.IndexOf(vd);

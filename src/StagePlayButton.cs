@@ -53,8 +53,7 @@ public class StagePlayButton : BaseUI {
 		// panel opens instead.
 		if ( Game.getTutorState() < 3 ) {
 			MusicAndSound.isMusicFadeOut = true;
-			Image bgImg = UI.GetUIBG( UIType.PLAY );
-			Game.black.SetFade( bgImg, Game.StageBG );
+			Game.black.SetFade( UI.GetUIBG( UIType.PLAY ), Game.StageBG );
 			Game.black.FadeChange += WaitDestroy;
 		} else {
 			UI.Create( UIType.ITEM_SHOP, true );

@@ -29,13 +29,11 @@ public class WorldPlayPanel : BaseUI
     {
         Core.MusicAndSound.PlayMusic(Core.InGameCollection.Startup.TitleSong);
 
-        var endlessString = Core.ConfigReader.GetLanguageConfig(new int[] { 27 })[0];
-        endlessMode.text = endlessString;
+        endlessMode.text = Core.ConfigReader.GetLanguageConfig(new int[] { 27 })[0];
 
         storyMode.text = Core.ConfigReader.GetWorldName(Core.Game.CurrentWorld);
 
-        var tempBest = Core.ConfigReader.GetLanguageConfig(new int[] { 28 })[0];
-        bestFloor.text = tempBest;
+        bestFloor.text = Core.ConfigReader.GetLanguageConfig(new int[] { 28 })[0];
 
         exit = UI.Create(UIType.MENU_BUTTON, MenuLocate) as MenuButton;
 
@@ -138,8 +136,7 @@ public class WorldPlayPanel : BaseUI
         // -1 means no endless run has been recorded, so a text label is shown instead of a depth.
         if (tempDeep == -1)
         {
-            var tempChange = Core.ConfigReader.GetLanguageConfig(new int[] { 8 })[0];
-            ChallengeText.text = tempChange;
+            ChallengeText.text = Core.ConfigReader.GetLanguageConfig(new int[] { 8 })[0];
         }
         else
         {

@@ -66,7 +66,7 @@ namespace Core
 
             // The instance is added to InUseFX only if it carries a ParticleComponent; otherwise
             // it is destroyed at once.
-            GameObject newObj = GameObject.Instantiate(refObj) as GameObject;
+            GameObject newObj = GameObject.Instantiate(refObj);
             ParticleComponent fxComponent = newObj.GetComponent<ParticleComponent>();
             if (!fxComponent)
             {
@@ -105,10 +105,8 @@ namespace Core
                 return;
             }
 
-            float now = FrameRate.rate;
-
             // lower than
-            if (now < DeltaChecker)
+            if (FrameRate.rate < DeltaChecker)
             {
                 // A slow reading only counts up; clearTime is not reset by a fast reading, so slow
                 // readings need not be consecutive.

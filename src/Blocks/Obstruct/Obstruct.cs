@@ -37,7 +37,7 @@ namespace Blocks.Obstruct
             // key.
             obj = new GameObject(id + "-" + this.GetType().ToString() + "(" + AddOn.ToString() + ")");
             UserData.Stage.ObstructBlocks.Add(blockID, this);
-            movement = obj.AddComponent<BlockMovement>() as BlockMovement;
+            movement = obj.AddComponent<BlockMovement>();
             mesh = obj.AddComponent<MeshFilter>().mesh;
             collide = obj.AddComponent<PolygonCollider2D>();
             collide.sharedMaterial = InGameCollection.allMaterials2D[0];

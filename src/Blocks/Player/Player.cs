@@ -12,7 +12,7 @@ namespace Blocks.Player {
 		
 		public Player (int matNumber, float scale) : base()
 		{
-			obj = (GameObject)GameObject.Instantiate (ConfigReader.GetCharForUse (Game.useCharID));
+			obj = GameObject.Instantiate (ConfigReader.GetCharForUse (Game.useCharID));
 			obj.name = "Player";
 
 			Stage.PlayerBlocks = this;

@@ -198,7 +198,7 @@ namespace Core.UserData {
 					Stage.OutsiderX[(-height - 1)].SetDeactivate();
 				}
 				
-				GameObject createLeftObj = GameObject.Instantiate (InGameCollection.IceWall) as GameObject;
+				GameObject createLeftObj = GameObject.Instantiate (InGameCollection.IceWall);
 				createLeftObj.name = "left";
 				createLeftObj.transform.position = new Vector2 (-3f, height + 0.5f);
 				BoxCollider2D leftcol = createLeftObj.AddComponent<BoxCollider2D> ();
@@ -210,7 +210,7 @@ namespace Core.UserData {
 				
 				
 				
-				GameObject createRightObj = GameObject.Instantiate (InGameCollection.IceWall) as GameObject;
+				GameObject createRightObj = GameObject.Instantiate (InGameCollection.IceWall);
 				createRightObj.name = "right";
 				createRightObj.transform.position = new Vector2 (3f, height + 0.5f);
 				BoxCollider2D rightcol = createRightObj.AddComponent<BoxCollider2D> ();

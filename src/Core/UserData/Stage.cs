@@ -704,7 +704,7 @@ namespace Core.UserData{
 		}
 
 		private static void createItemShop(){
-			ItemShopPanel its = UI.Create (UIType.ITEM_SHOP, true) as ItemShopPanel;
+			UI.Create (UIType.ITEM_SHOP, true);
 		}
 
 		private static void GotoResult(){
