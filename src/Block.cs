@@ -182,9 +182,9 @@ public class Block
 
 	private static string[] FlipV(string[] prototype)
 	{
-		int w = prototype.Length;
-		string[] ret = new string[w];
-		for(int i = 0 ; i < w ; i ++ )
+		int height = prototype.Length;
+		string[] ret = new string[height];
+		for(int i = 0 ; i < height ; i ++ )
 		{
 			char[] a = prototype[i].ToCharArray();
 			System.Array.Reverse(a);

@@ -25,8 +25,8 @@ public class Bomber : Obstruct
         int gainScore = StartLocate.Count * 2;
         if (GraphicLimited.GraphicSpec < 3)
         {
-            var aa = Core.UIs.UI.Create(Core.UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
-            aa.Setting(themeBlockID, obj.transform.position, gainScore, 2);
+            var scorePopup = Core.UIs.UI.Create(Core.UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
+            scorePopup.Setting(themeBlockID, obj.transform.position, gainScore, 2);
         }
 
         Game.Score.SetValue(Game.Score.GetValue() + gainScore);

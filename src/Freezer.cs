@@ -94,10 +94,10 @@ using Blocks.Obstruct;
 			// The block's z rotation is passed so the trigger query matches how the block is
 			// turned.
 			float z = obj.transform.eulerAngles.z;
-			List<GameObject> hitPlayers = GetColliderInTrigger (z, false);
-			foreach (GameObject player in hitPlayers) {
-				BlockMovement movement = player.GetComponent<BlockMovement> ();
-				Rigidbody2D rigid = player.GetComponent<Rigidbody2D> ();
+			List<GameObject> hitBlocks = GetColliderInTrigger (z, false);
+			foreach (GameObject block in hitBlocks) {
+				BlockMovement movement = block.GetComponent<BlockMovement> ();
+				Rigidbody2D rigid = block.GetComponent<Rigidbody2D> ();
                 Mesh mesh = movement.thisBlock.mesh;
 				PolygonCollider2D poly = movement.thisBlock.collide;
 				// Material index 1 is applied to both collider and body so contact behaves the
@@ -126,7 +126,7 @@ using Blocks.Obstruct;
 			MeshRenderer myRender = FreezeSign.AddComponent<MeshRenderer> ();
 			myRender.sharedMaterial = InGameCollection.allMaterials [22];
 			MeshFilter filter = FreezeSign.AddComponent<MeshFilter> ();
-			Mesh pushSign = filter.mesh;
+			Mesh signMesh = filter.mesh;
 			
 			Vector3[] vertices = new Vector3[4];
 			Vector2[] uv = new Vector2[4];
@@ -149,11 +149,11 @@ using Blocks.Obstruct;
 			
 			triangles = new int[] { 0, 1, 2, 0, 2, 3 };
 			
-			pushSign.vertices = vertices;
-			pushSign.uv = uv;
-			pushSign.triangles = triangles;
-			pushSign.RecalculateBounds ();
-			pushSign.RecalculateNormals ();
+			signMesh.vertices = vertices;
+			signMesh.uv = uv;
+			signMesh.triangles = triangles;
+			signMesh.RecalculateBounds ();
+			signMesh.RecalculateNormals ();
 			
 			FreezeSign.transform.SetParent (obj.transform);
 			// z of -1 draws the sign in front of its parent block.

@@ -48,17 +48,17 @@ public class GachaponResult : Core.UIs.BaseUI {
     public void Setting (Core.CharData charX)
     {
         
-        GameObject x = Instantiate (charX.prefabs);
-        x.transform.SetParent (CharLocate);
-        PlayerObjects obj = x.GetComponent <PlayerObjects> ();
+        GameObject charObject = Instantiate (charX.prefabs);
+        charObject.transform.SetParent (CharLocate);
+        PlayerObjects obj = charObject.GetComponent <PlayerObjects> ();
 
-        Vector3 newScale = x.transform.localScale;
+        Vector3 newScale = charObject.transform.localScale;
         // Same 2× size correction against the UI root scale as the results screen.
         newScale.x = 2f / Core.InGameCollection.MainUI.transform.localScale.x;
         newScale.y = 2f / Core.InGameCollection.MainUI.transform.localScale.y;
-        x.transform.localScale = newScale;
+        charObject.transform.localScale = newScale;
 
-        x.transform.localPosition = Vector3.zero;
+        charObject.transform.localPosition = Vector3.zero;
         obj.SetSortLayer ("SplashLayer", 13000);
         // With the dark backdrop shown, everything moves to layer 14 so it draws above it.
         if (Core.Game.black.gameObject.activeSelf) {
@@ -67,7 +67,7 @@ public class GachaponResult : Core.UIs.BaseUI {
             canvas.layer = 14;
         }
         
-        x.GetComponent <Animator> ().Play ("lucky");
+        charObject.GetComponent <Animator> ().Play ("lucky");
         
         front.transform.localPosition = Vector3.zero;
         

@@ -43,20 +43,20 @@ public class InternalObstacleGenrate : IInternalObstacleGenerator
             height_left = n_height;
             int[] curLine = block_pattern[index];
 
-            List<int> icant = new List<int>();
+            List<int> rowIds = new List<int>();
 
             for (int c = 0; c < curLine.Length; c++)
             {
                 int cell = curLine[c];
 
-                if (!icant.Contains(cell))
-                    icant.Add(cell);
+                if (!rowIds.Contains(cell))
+                    rowIds.Add(cell);
             }
             
             // Picks among distinct ids in the row, so a wide piece is no more likely than a single
             // cell.
-            int ad = icant[NextInt() % icant.Count];
-            obstacle[ad] = obstacle_id;
+            int pickedId = rowIds[NextInt() % rowIds.Count];
+            obstacle[pickedId] = obstacle_id;
         }
 
         if (H - index > 0)

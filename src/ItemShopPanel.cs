@@ -217,18 +217,18 @@ public class ItemShopPanel : BaseUI {
                 }
                 // "-" buys at once, "+" reports an error, anything else asks for confirmation
                 // first.
-                string counter = Shop.GetBoughtItem(selectCarry);
-                if (counter == "-")
+                string boughtItem = Shop.GetBoughtItem(selectCarry);
+                if (boughtItem == "-")
                 {
 					this.SuccessBuy();
                 }
-                else if (counter == "+")
+                else if (boughtItem == "+")
                 {
-                    string countText = ConfigReader.GetLanguageConfig(new int[] {
+                    string okText = ConfigReader.GetLanguageConfig(new int[] {
                         11
                     })[0];
 					DialogPanel dialog = UI.Create(UID.Dialog, Core.Game.black.transform) as DialogPanel;
-					dialog.Setting("Error!", countText, string.Empty);
+					dialog.Setting("Error!", okText, string.Empty);
 					dialog.YesEvent += delegate () 
 					{
 						cancel();
@@ -236,14 +236,14 @@ public class ItemShopPanel : BaseUI {
                 }
                 else
                 {
-                    string[] test = ConfigReader.GetLanguageConfig(new int[]{
+                    string[] languageText = ConfigReader.GetLanguageConfig(new int[]{
                         25,
                         11,
                         12
                     });
-                    string Buy = string.Format(test[0], detailName.text);
+                    string Buy = string.Format(languageText[0], detailName.text);
                     DialogPanel dialog = UI.Create(UID.Dialog, Core.Game.black.transform) as DialogPanel;
-                    dialog.Setting(Buy, test[1], test[2]);
+                    dialog.Setting(Buy, languageText[1], languageText[2]);
                     dialog.YesEvent += delegate ()
                     {
 						this.SuccessBuy();
@@ -256,18 +256,18 @@ public class ItemShopPanel : BaseUI {
             }
             else
             {
-                string[] test = {};
+                string[] languageText = {};
                 DialogPanel dialog = UI.Create(UID.Dialog, Core.Game.black.transform) as DialogPanel;
 				// Leaves the dark overlay open so the coin shop opened from Yes can sit on top of
 				// it.
 				dialog.forceBlackClose = false;
-                test = ConfigReader.GetLanguageConfig(new int[]{
+                languageText = ConfigReader.GetLanguageConfig(new int[]{
                     26,
                     10,
                     12
                 });
-                string need = string.Format(test[0], detailName.text);
-                dialog.Setting(need, test[1] + "/coin", test[2]);
+                string need = string.Format(languageText[0], detailName.text);
+                dialog.Setting(need, languageText[1] + "/coin", languageText[2]);
                 dialog.YesEvent += delegate ()
                 {
 					BuyGold();
@@ -394,8 +394,8 @@ public class ItemShopPanel : BaseUI {
 					if (fadeTime > 0) {
 						// Lerp from 1366 toward 0 as fadeTime falls moves the panel up to 1366
 						// units.
-						float getScale = Mathf.Lerp (1366,0,fadeTime / maxTime);
-						AllObject.localPosition = Vector2.up * getScale;
+						float offsetY = Mathf.Lerp (1366,0,fadeTime / maxTime);
+						AllObject.localPosition = Vector2.up * offsetY;
 					}else{
 						AllObject.localPosition = Vector2.up * 1366;
 						if (AddNextEvent != null) {
@@ -409,8 +409,8 @@ public class ItemShopPanel : BaseUI {
 					fadeTime -= Time.realtimeSinceStartup - timeSave;
 					timeSave = Time.realtimeSinceStartup;
 					if (fadeTime > 0) {
-						float getScale = Mathf.Lerp (0,Screen.height,fadeTime / maxTime);
-						AllObject.localPosition = Vector2.up * getScale;
+						float offsetY = Mathf.Lerp (0,Screen.height,fadeTime / maxTime);
+						AllObject.localPosition = Vector2.up * offsetY;
 					}else{
 						// Shop setup runs only after the panel has fully slid in.
 						AllObject.localPosition = Vector2.up * 0;

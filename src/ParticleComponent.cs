@@ -4,9 +4,9 @@ public class ParticleComponent : MonoBehaviour
 {
     public void Setting(Vector3 point, float zPoint)
     {
-        var test = GetComponent<ParticleSystem>();
+        var particle = GetComponent<ParticleSystem>();
         // The object lives as long as its particle system's duration.
-        Object.Destroy(gameObject, test.main.duration);
+        Object.Destroy(gameObject, particle.main.duration);
         var tempPos = point;
         tempPos.z = zPoint;
         transform.position = tempPos;

@@ -192,15 +192,15 @@ public class PlayPanel : BaseUI {
         if (item != "+" && item != "-") {
             itemImage.gameObject.SetActive(true);
 
-            int ii = int.Parse(item);
+            int itemID = int.Parse(item);
             // Item 0 is passive: it sets the coin buff at once and leaves the button disabled.
-            if (ii == 0) {
+            if (itemID == 0) {
                 itemButton.interactable = false;
                 UserData.Buff.AddCoinPercent.SetValue(100);
             } else {
                 itemButton.interactable = true;
             }
-            string[] getfrom = ConfigReader.GetItemShopData(ii);
+            string[] getfrom = ConfigReader.GetItemShopData(itemID);
 
             // Index 3 of the shop row is the sprite file name under Resources.
             itemImage.sprite = Resources.Load<Sprite>("Images/UIs/Shop/UseItems/" + getfrom[3]);
@@ -473,11 +473,11 @@ public class PlayPanel : BaseUI {
 
             // Shake width and speed grow as p falls: at p = 0.5 the star moves 5 units at speed
             // 75.
-            float tb = (1 - p) * 10;
+            float shakeWidth = (1 - p) * 10;
 
             float spfast = 30 * ((1 - p) * 5);
 
-            waveTest.x = xp + Mathf.PingPong(Time.time * spfast, tb) - tb / 2;
+            waveTest.x = xp + Mathf.PingPong(Time.time * spfast, shakeWidth) - shakeWidth / 2;
             reverseAllStars[phase - 1].rectTransform.localPosition = waveTest;
             #endregion
             if (curTime > AllTime / 3f) {

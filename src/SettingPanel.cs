@@ -117,9 +117,9 @@ public class SettingPanel : BaseUI {
 
         // presetL lets the toggle be set to the current language without setLanguage treating it
         // as a user choice.
-        int ii = ConfigReader.GetLanguageSelect;
+        int languageIndex = ConfigReader.GetLanguageSelect;
         presetL = true;
-        AllToggle[ii].isOn = true;
+        AllToggle[languageIndex].isOn = true;
         presetL = false;
     }
     /// <summary>

@@ -316,8 +316,8 @@ public class ShopPanel: BaseUI
 			int i = Core.InGameCollection.AllGems.IndexOf(vd);
 			// The slot gets true when the stored first-time value differs from the remote
 			// "FirstTime" value, which defaults to "1".
-			bool Curren = Game.GetFirstTimeSave(i).Equals(FIRT_TIME_SAVE) ? false : true;
-			slot.SetGem(i,Curren);
+			bool firstTime = Game.GetFirstTimeSave(i).Equals(FIRT_TIME_SAVE) ? false : true;
+			slot.SetGem(i,firstTime);
 		}
 		InGameCollection.SetDebug ("finish load gem--");
 	}
@@ -371,8 +371,8 @@ public class ShopPanel: BaseUI
 		{
 			// Goes from 0 (in view) to Screen.height as fadeTime drops. For example, with maxTime
 			// 1 and fadeTime 0.25, the panel sits at 0.75 of the screen height.
-			float alpha = Mathf.Lerp(Screen.height, 0, fadeTime / maxTime);
-			All.localPosition = Vector2.up * alpha;
+			float offsetY = Mathf.Lerp(Screen.height, 0, fadeTime / maxTime);
+			All.localPosition = Vector2.up * offsetY;
 		}
 		else
 		{

@@ -36,10 +36,10 @@ public class ShopSlot : BaseUI {
 		pType = ValueType.GEM;
 		id = setID;
 		string[] goldData = ConfigReader.GetGoldData( id );
-		int goldType = int.Parse( goldData[ 0 ] );
+		int goldAmount = int.Parse( goldData[ 0 ] );
 		int goldCost = int.Parse( goldData[ 1 ] );
 		Sprite goldImage = Resources.Load<Sprite>( "Images/UIs/Shop/ItemImages/" + goldData[ 2 ] );
-		AddValue.SetValue( goldType );
+		AddValue.SetValue( goldAmount );
 		ItemImage.gameObject.SetActive( true );
 		NotUseText.gameObject.SetActive( false );
 		// Shown price is the discounted cost with integer division, so 250 gems at 15% off shows
@@ -59,7 +59,7 @@ public class ShopSlot : BaseUI {
 		ItemImage.rectTransform.sizeDelta = new Vector2( goldImage.texture.width, goldImage.texture.height );
 		ItemNameText.gameObject.SetActive( false );
 		ItemCostText.gameObject.SetActive( true );
-		ItemCostText.text = Game.font.ConvertImageFont( "/coin" + goldType.ToString( "n0" ) );
+		ItemCostText.text = Game.font.ConvertImageFont( "/coin" + goldAmount.ToString( "n0" ) );
 	}
 	public void SetNoAds( Sprite noadssprite ) {
 		type = StoreTab.GEM;
@@ -279,16 +279,16 @@ public class ShopSlot : BaseUI {
 				dBuyCoin.forceBlackClose = false;
 			string[] goldData = ConfigReader.GetGoldData( id );
 			int goldCost = int.Parse( goldData[ 1 ] ) * ( 100 - InGameCollection.CoinDiscountPercent ) / 100;
-			string goldType = int.Parse( goldData[ 0 ] ).ToString( "n0" );
+			string goldAmount = int.Parse( goldData[ 0 ] ).ToString( "n0" );
 			if ( Game.Gem.GetValue() >= goldCost ) {
 				string[] languageText = ConfigReader.GetLanguageConfig( new int[] { 16, 11, 12 } );
-				string dialogText = string.Format( languageText[ 0 ], "/gem" + goldCost, "/coin" + goldType );
+				string dialogText = string.Format( languageText[ 0 ], "/gem" + goldCost, "/coin" + goldAmount );
 				dBuyCoin.Setting( dialogText, languageText[ 1 ], languageText[ 2 ] );
 				dBuyCoin.YesEvent += confirmCoinBuy;
 				dBuyCoin.NoEvent += cancel;
 			} else {
 				string[] languageText = ConfigReader.GetLanguageConfig( new int[] { 16, 10, 12 } );
-				string dialogText = string.Format( languageText[ 0 ], "/gem" + goldCost, "/coin" + goldType );
+				string dialogText = string.Format( languageText[ 0 ], "/gem" + goldCost, "/coin" + goldAmount );
 				dBuyCoin.Setting( dialogText, languageText[ 1 ] + "/gem", languageText[ 2 ] );
 				dBuyCoin.YesEvent += gotoGemShop;
 				dBuyCoin.NoEvent += cancel;
@@ -368,10 +368,10 @@ public class ShopSlot : BaseUI {
 	/// </summary>
 	void confirmCoinBuy() {
 		string[] data = ConfigReader.GetGoldData( id );
-		int goldType = int.Parse( data[ 0 ] );
+		int goldAmount = int.Parse( data[ 0 ] );
 		int goldCost = int.Parse( data[ 1 ] ) * ( 100 - InGameCollection.CoinDiscountPercent ) / 100;
 		if ( Game.Gem.GetValue() >= goldCost ) {
-			Game.AddGold( goldType );
+			Game.AddGold( goldAmount );
 			// Coins are added before gems are deducted; both happen only after the check passes.
 			Game.AddGem( -goldCost );
 			TrackerController.SendEvent( "coin", "purchased_coin" + id, string.Empty, 0 );
@@ -469,15 +469,15 @@ public class ShopSlot : BaseUI {
 	/// </summary>
 	private void randomGacha( object r ) {
 		string gacha = r.ToString();
-		int charlev = Random.Range( 0, shop.gachaRankTotal[ gacha ].Count );
-		int charCode = shop.gachaRankTotal[ gacha ][ charlev ];
+		int poolIndex = Random.Range( 0, shop.gachaRankTotal[ gacha ].Count );
+		int charCode = shop.gachaRankTotal[ gacha ][ poolIndex ];
 		List<CharData> allData = ConfigReader.GetAllCharData();
 		if ( Game.black.gameObject.activeSelf ) {
-			GachaponResult dGondle1 = UI.Create( 45, Game.black.transform ) as GachaponResult;
-			dGondle1.Setting( allData[ charCode ] );
+			GachaponResult resultPanel = UI.Create( 45, Game.black.transform ) as GachaponResult;
+			resultPanel.Setting( allData[ charCode ] );
 		} else {
-			GachaponResult dGondle2 = UI.Create( 45, true ) as GachaponResult;
-			dGondle2.Setting( allData[ charCode ] );
+			GachaponResult resultPanel = UI.Create( 45, true ) as GachaponResult;
+			resultPanel.Setting( allData[ charCode ] );
 		}
 		// The result is granted after the result dialog is created, then the animation is removed
 		// and the shop moves to tab 3.

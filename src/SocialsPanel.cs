@@ -32,9 +32,9 @@ public class SocialsPanel : BaseUI {
 
 	public void RunRank() {
 		// Boards are indexed from zero while worlds start at 1, so world 1 uses board 0.
-		var algoritm = GameSocialController.AllLeaderboard[ Game.CurrentWorld - 1 ];
-		Debug.Log( algoritm );
-		GameSocial.ShowLeaderBoard( algoritm );
+		var leaderboardId = GameSocialController.AllLeaderboard[ Game.CurrentWorld - 1 ];
+		Debug.Log( leaderboardId );
+		GameSocial.ShowLeaderBoard( leaderboardId );
 
 		TrackerController.SendEvent( "ranking", "rank" + Game.CurrentWorld, string.Empty, 0 );
 	}

@@ -11,7 +11,7 @@ public class StarSignComponent : MonoBehaviour {
     private GameObject target;
     private Vector3 startPoint;
     private bool isLeft;
-    private Vector2 XPoints = Vector2.zero;
+    private Vector2 firstControlPoint = Vector2.zero;
     private Vector3 pos = new Vector3();
     private GameObject Trail;
     private Mesh TrailMesh;
@@ -42,7 +42,7 @@ public class StarSignComponent : MonoBehaviour {
         dir.Normalize();
         dir *= 5;
 
-        XPoints = (Vector2)startPoint - dir;
+        firstControlPoint = (Vector2)startPoint - dir;
     }
 
     private void Update () {
@@ -77,7 +77,7 @@ public class StarSignComponent : MonoBehaviour {
             Vector2 xCenter = Vector2.Lerp(startPoint, targetPoint, 0.5f) + EndVec;
             Vector2[] xPoints = {
                 startPoint,
-                XPoints,
+                firstControlPoint,
                 xCenter,
                 targetPoint,
             };

@@ -228,8 +228,8 @@ public class Startup : MonoBehaviour {
 							foreach (Collider2D controller in hitCol) {
 								if (controller != null) {
 									if (controller.gameObject != null) {
-										var stageMovment = controller.gameObject.GetComponent<BlockMovement> ();
-										((Blocks.Obstruct.Obstruct)stageMovment.thisBlock).GainScore ();
+										var blockMovement = controller.gameObject.GetComponent<BlockMovement> ();
+										((Blocks.Obstruct.Obstruct)blockMovement.thisBlock).GainScore ();
 									}
 								}
 							}
@@ -251,8 +251,8 @@ public class Startup : MonoBehaviour {
 								foreach (Collider2D controller in hitCol) {
 									if (controller != null) {
 										if (controller.gameObject != null) {
-											var stageMovment = controller.gameObject.GetComponent<BlockMovement> ();
-											((Blocks.Obstruct.Obstruct)stageMovment.thisBlock).GainScore ();
+											var blockMovement = controller.gameObject.GetComponent<BlockMovement> ();
+											((Blocks.Obstruct.Obstruct)blockMovement.thisBlock).GainScore ();
 										}
 									}
 								}

@@ -212,8 +212,8 @@ public class WorldPlayPanel : BaseUI
 
         var tutorString = Core.ConfigReader.GetLanguageConfig(new int[] { 6, 11 });
         // Stars still needed. This can be zero or negative if it is called after unlocking.
-        int tempGem = Core.InGameCollection.unlockChallengeByStar - curStar;
-        yesnoUI.Setting(string.Format(tutorString[0], "/star" + tempGem), tutorString[1], string.Empty);
+        int starsNeeded = Core.InGameCollection.unlockChallengeByStar - curStar;
+        yesnoUI.Setting(string.Format(tutorString[0], "/star" + starsNeeded), tutorString[1], string.Empty);
         yesnoUI.YesEvent += new DialogPanel.AddEvent(QuitUnlock);
     }
 

@@ -92,15 +92,15 @@ namespace Core {
         }
 
         public static string[] GetLanguageConfig(params int[] topics) {
-            string[] te = new string[topics.Length];
+            string[] topicNames = new string[topics.Length];
             for (int i = 0; i < topics.Length; i++) {
                 // Topics are indices into LanguageConfigName; an index outside the array throws.
-                te[i] = LanguageConfigName[topics[i]];
+                topicNames[i] = LanguageConfigName[topics[i]];
             }
 
             TextAsset langConfig = Resources.Load(LanguageFile) as TextAsset;
 
-            string[] result = ConfigReader.GetConfigData(langConfig.text, te);
+            string[] result = ConfigReader.GetConfigData(langConfig.text, topicNames);
 
             Resources.UnloadAsset(langConfig);
 
@@ -413,17 +413,17 @@ namespace Core {
             // create a result array
             string[] result = new string[topics.Length];
 
-            System.Text.Encoding ascii = System.Text.Encoding.UTF8;
+            System.Text.Encoding utf8 = System.Text.Encoding.UTF8;
 
             // run a char
             for (int i = 0; i < data.Length; i++) {
                 string c = data[i].ToString();
 
                 // there is a \r = 13 or \n = 10
-                byte[] by = ascii.GetBytes(c);
+                byte[] bytes = utf8.GetBytes(c);
                 // Takes the first UTF-8 byte of the character, which equals 13 or 10 only for CR
                 // and LF.
-                if (by[0] == 13 || by[0] == 10) { continue; }
+                if (bytes[0] == 13 || bytes[0] == 10) { continue; }
 
                 if (read_name) {
                     if (c != "=") {

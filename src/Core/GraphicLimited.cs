@@ -58,9 +58,9 @@ namespace Core
                 oldLst.RemoveRange(removeCount, (FXMax[spec] - 1));
                 InUseFX.RemoveRange(0, removeCount);
 
-                foreach (GameObject lst in oldLst)
+                foreach (GameObject fx in oldLst)
                 {
-                    GameObject.Destroy(lst);
+                    GameObject.Destroy(fx);
                 }
             }
 
@@ -132,9 +132,9 @@ namespace Core
                     oldLst.RemoveRange(removeCount, FXMax[spec]);
                     InUseFX.RemoveRange(0, removeCount);
 
-                    foreach (GameObject lst in oldLst)
+                    foreach (GameObject fx in oldLst)
                     {
-                        GameObject.Destroy(lst);
+                        GameObject.Destroy(fx);
                     }
                 }
             }

@@ -42,10 +42,10 @@ namespace Core {
             GameObject.Destroy(MusicSource.gameObject);
         }
 
-        public static void TurnMusic(bool isOn) {
+        public static void TurnMusic(bool mute) {
             if (MusicSource == null) { return; }
 
-            MusicSource.mute = isOn;
+            MusicSource.mute = mute;
         }
 
         public static void RunButtonFX() {

@@ -86,14 +86,14 @@ namespace Outsiders
         /// release only once.
         /// </summary>
         int stack;
-        Collider2D pp;
+        Collider2D playerCollider;
 
         /* function */
 
         public void FixedUpdate()
         {
             // Nothing is pushed until the stage has started and a player is inside.
-            if (!Core.UserData.Stage.isStartGame || pp == null)
+            if (!Core.UserData.Stage.isStartGame || playerCollider == null)
                 return;
 
             // fan turned off, release the player
@@ -101,13 +101,13 @@ namespace Outsiders
             {
                 // windStack is shared by all fans; only the last fan to let go returns the player
                 // to IDLE.
-                if (pp != null)
+                if (playerCollider != null)
                 {
                     stack = 0;
                     Core.UserData.Stage.windStack--;
                     if (Core.UserData.Stage.windStack == 0)
-                        pp.GetComponent<PlayerMovement>().ForceByEvent(PlayerMovement.EmoState.IDLE);
-                    pp = null;
+                        playerCollider.GetComponent<PlayerMovement>().ForceByEvent(PlayerMovement.EmoState.IDLE);
+                    playerCollider = null;
                 }
                 return;
             }
@@ -119,11 +119,11 @@ namespace Outsiders
             switch (thisFan.side)
             {
                 case SIDE.LEFT:
-                    Rigidbody2D leftBody = pp.attachedRigidbody;
+                    Rigidbody2D leftBody = playerCollider.attachedRigidbody;
                     leftBody.AddForce(new Vector2(force, 0f));
                     break;
                 case SIDE.RIGHT:
-                    Rigidbody2D rightBody = pp.attachedRigidbody;
+                    Rigidbody2D rightBody = playerCollider.attachedRigidbody;
                     rightBody.AddForce(new Vector2(-force, 0f));
                     break;
             }
@@ -137,11 +137,11 @@ namespace Outsiders
 
             // Only the first collider raises windStack and sets the emotion; further ones just
             // count.
-            if (pp == null && stack == 0)
+            if (playerCollider == null && stack == 0)
             {
                 Core.UserData.Stage.windStack++;
-                pp = other;
-                pp.GetComponent<PlayerMovement>().ForceByEvent(PlayerMovement.EmoState.ANGRY);
+                playerCollider = other;
+                playerCollider.GetComponent<PlayerMovement>().ForceByEvent(PlayerMovement.EmoState.ANGRY);
             }
 
             stack++;
@@ -152,17 +152,17 @@ namespace Outsiders
             if (other.gameObject.layer != 9)
                 return;
 
-            // Exits while pp is null, such as after a fan turned off, are ignored so windStack is
-            // not lowered twice.
-            if (pp != null)
+            // Exits while playerCollider is null, such as after a fan turned off, are ignored so
+            // windStack is not lowered twice.
+            if (playerCollider != null)
             {
                 stack--;
                 if (stack == 0)
                 {
                     Core.UserData.Stage.windStack--;
                     if (Core.UserData.Stage.windStack == 0)
-                        pp.GetComponent<PlayerMovement>().ForceByEvent(PlayerMovement.EmoState.IDLE);
-                    pp = null;
+                        playerCollider.GetComponent<PlayerMovement>().ForceByEvent(PlayerMovement.EmoState.IDLE);
+                    playerCollider = null;
                 }
             }
         }

@@ -302,8 +302,8 @@ namespace Blocks.Obstruct
             // The score popup is only shown on graphics spec below 3.
             if (GraphicLimited.GraphicSpec < 3)
             {
-                var aa = Core.UIs.UI.Create(Core.UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
-                aa.Setting(themeBlockID, obj.transform.position, gainScore, 1);
+                var scorePopup = Core.UIs.UI.Create(Core.UIs.UIIndex.InGameGainScore, false) as InGameGainScore;
+                scorePopup.Setting(themeBlockID, obj.transform.position, gainScore, 1);
             }
 
             Game.Score.SetValue(Game.Score.GetValue() + gainScore);

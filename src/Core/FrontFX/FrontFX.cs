@@ -42,11 +42,11 @@ namespace Core.FrontFX {
 			int[] triangles = new int[6];
 			Color[] colors = new Color[4];
 			// Quad size is the image size in pixels divided by OnePixel.
-			Vector2 increase = new Vector2 (image.width / InGameCollection.OnePixel, image.height / InGameCollection.OnePixel);
-			vertices [0] = new Vector3 (-increase.x / 2, increase.y / 2);
-			vertices [1] = new Vector3 (increase.x / 2, increase.y / 2);
-			vertices [2] = new Vector3 (increase.x / 2, -increase.y / 2);
-			vertices [3] = new Vector3 (-increase.x / 2, -increase.y / 2);
+			Vector2 size = new Vector2 (image.width / InGameCollection.OnePixel, image.height / InGameCollection.OnePixel);
+			vertices [0] = new Vector3 (-size.x / 2, size.y / 2);
+			vertices [1] = new Vector3 (size.x / 2, size.y / 2);
+			vertices [2] = new Vector3 (size.x / 2, -size.y / 2);
+			vertices [3] = new Vector3 (-size.x / 2, -size.y / 2);
 			uv [0] = new Vector2 (0, 1);
 			uv [1] = new Vector2 (1, 1);
 			uv [2] = new Vector2 (1, 0);

@@ -464,14 +464,14 @@ namespace Core.UserData{
 					int type = slice [index];
 					if (ObstructBlocks.ContainsKey (type)) {
 						//取回為原物並移動到最新位置
-						Obstruct obj = ObstructBlocks [type];	
-						obj.UpdateBlock (new Vector2 (j, i));
+						Obstruct block = ObstructBlocks [type];	
+						block.UpdateBlock (new Vector2 (j, i));
 
 
 
 						//若為炸彈方塊話建立摺線
-						if (obj is Bomber) {
-							((Bomber)obj).createBomber ();
+						if (block is Bomber) {
+							((Bomber)block).createBomber ();
 						}
 						// When a row whose star block was never placed finishes on reused blocks,
 						// the pending star moves to the next row.
@@ -483,7 +483,7 @@ namespace Core.UserData{
 						}
 					} else {
 						//若有障礙物屬性表示且該表示不存在於遊戲物件中
-						bool isBoardAreaAndCreated = false;
+						bool isStarBlock = false;
 						if (!TypeInBlock.ContainsKey (type)) {
 							if (curPos == -1) {
 								// Picks a column 0..4 for the next star. As a side effect, a star
@@ -492,17 +492,17 @@ namespace Core.UserData{
 							}
 							if (curPos != -1 && i== starLine && starSelect != -1) {
 								if (curPos == j) {
-									isBoardAreaAndCreated = true;
+									isStarBlock = true;
 								} else {
 									// If the chosen column was taken by a reused block, the next
 									// new block further right in the same row becomes the star.
 									if (curPos < j) {
-										isBoardAreaAndCreated = true; 
+										isStarBlock = true; 
 									}
 								}
 							}
 
-							if (!isBoardAreaAndCreated) {
+							if (!isStarBlock) {
 								new Obstruct (type, new Vector2 (j, i), ObstructAddOn.NONE);
 							} else {
 								StarCertify star = new StarCertify (type, new Vector2 (j, i), ObstructAddOn.NONE);
@@ -526,20 +526,20 @@ namespace Core.UserData{
 								newPusher.createPushSign ();
 								break;
 							case 3:
-								Bomber newBomber1 = new Bomber (type, new Vector2 (j, i), ObstructAddOn.TRAP);
-								newBomber1.createBomber ();
+								Bomber newTrapBomber = new Bomber (type, new Vector2 (j, i), ObstructAddOn.TRAP);
+								newTrapBomber.createBomber ();
 								break;
 							case 4:
-								Pusher newPusher1 = new Pusher (type, new Vector2 (j, i), ObstructAddOn.TRAP);
-								newPusher1.createPushSign ();
+								Pusher newTrapPusher = new Pusher (type, new Vector2 (j, i), ObstructAddOn.TRAP);
+								newTrapPusher.createPushSign ();
 								break;
 							case 6:
 								Freezer newFreezer = new Freezer (type, new Vector2 (j, i), ObstructAddOn.OBSTRUCTION);
 								newFreezer.createFreezeSign ();
 								break;
 							case 5:
-								Freezer newFreezer1 = new Freezer (type, new Vector2 (j, i), ObstructAddOn.TRAP);
-								newFreezer1.createFreezeSign ();
+								Freezer newTrapFreezer = new Freezer (type, new Vector2 (j, i), ObstructAddOn.TRAP);
+								newTrapFreezer.createFreezeSign ();
 								break;
 							}
 						}
@@ -554,7 +554,7 @@ namespace Core.UserData{
 					// from the current "different" gap range.
 					if (i == begNum) {
 						//判定要左方或右方出來
-						SIDE order = (SIDE)ExternalRandom.Next(0, 2);
+						SIDE side = (SIDE)ExternalRandom.Next(0, 2);
 						//判定要什麼物件出來
 						int[] enableTypes =  InGameCollection.AllExternalType[Game.CurrentWorld-1];
 						int type = enableTypes[ExternalRandom.Next (0, enableTypes.Length)];
@@ -563,7 +563,7 @@ namespace Core.UserData{
 						ExternalType eType = (ExternalType)type;
 						switch (eType) {
 						case ExternalType.WIND_OF_FAN:
-							new Outsiders.Fan (i, order);
+							new Outsiders.Fan (i, side);
 							break;
 						}
 
@@ -768,8 +768,8 @@ namespace Core.UserData{
 			} else {
 				TrackerController.SendEvent ("video ads", "not ready", "die "+ReviveCounter.GetValue()+" time", 0);
 			}
-			ChoiceButton ss =choiceTimer.AddButton (0, Languages [0], 0, Languages[1], 0);
-			ss.AddButtonEvent += EndTimeup;
+			ChoiceButton restartChoice =choiceTimer.AddButton (0, Languages [0], 0, Languages[1], 0);
+			restartChoice.AddButtonEvent += EndTimeup;
 		}
 		public static IEnumerator WaitAdsRevive(){
 			if (choiceTimer != null) choiceTimer.Destroy ();
@@ -815,8 +815,8 @@ namespace Core.UserData{
 				choiceTimer.stopTime = true;
 				DialogPanel dp = UI.Create (UID.Dialog,Game.black.transform) as DialogPanel;
 				dp.forceBlackClose = false;
-				string[] Tc = ConfigReader.GetLanguageConfig (22,11,12);
-				dp.Setting(string.Format(Tc [0],"/gem" + gem),Tc[1],Tc[2]);
+				string[] languageText = ConfigReader.GetLanguageConfig (22,11,12);
+				dp.Setting(string.Format(languageText [0],"/gem" + gem),languageText[1],languageText[2]);
 				dp.Set2FixButton ();
 				dp.YesEvent += Pay2Revive;
 				dp.NoEvent += Timeup;
@@ -825,8 +825,8 @@ namespace Core.UserData{
 				choiceTimer.stopTime = true;
 				DialogPanel dp = UI.Create (UID.Dialog,Game.black.transform) as DialogPanel;
 				dp.forceBlackClose = false;
-				string[] Tc = ConfigReader.GetLanguageConfig (22,10,12);
-				dp.Setting(string.Format(Tc [0],"/gem" + gem),Tc[1] +"/gem",Tc[2]);
+				string[] languageText = ConfigReader.GetLanguageConfig (22,10,12);
+				dp.Setting(string.Format(languageText [0],"/gem" + gem),languageText[1] +"/gem",languageText[2]);
 				dp.Set2FixButton ();
 				dp.YesEvent += gotoGemShop;
 				dp.NoEvent += Timeup;
@@ -838,10 +838,10 @@ namespace Core.UserData{
 			InGameCollection.Startup.StartCoroutine (WaitAdsRevive());
 		}
 		private static void gotoGemShop(){
-			ShopPanel ss = UI.Create (InGameCollection.ID.Shop,Game.black.transform) as ShopPanel;
-			ss.select = 1;
-			ss.inside = true;
-			ss.specialCase = true;
+			ShopPanel shop = UI.Create (InGameCollection.ID.Shop,Game.black.transform) as ShopPanel;
+			shop.select = 1;
+			shop.inside = true;
+			shop.specialCase = true;
 		}
 		private static void Timeup(){
 			EndTimeup ();
