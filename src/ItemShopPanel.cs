@@ -69,10 +69,10 @@ public class ItemShopPanel : BaseUI {
 			this.StageText.text = "Challenge";
 		}
         this.TopicText.text = ConfigReader.GetLanguageConfig (new int[] { 29 })[0];
-		ShopButton shopBut = UI.Create(UIHope2.ShopButton, ShopLocate) as ShopButton;
+		ShopButton shopBut = UI.Create(UIRef.ShopButton, ShopLocate) as ShopButton;
 		shopBut.type = 0;
 		shopBut.select = 1;
-		ShopButton charBut = UI.Create(UIHope2.ShopButton, CharLocate) as ShopButton;
+		ShopButton charBut = UI.Create(UIRef.ShopButton, CharLocate) as ShopButton;
 		charBut.type = 1;
 		charBut.select = 0;
 		StartCoroutine (setting ());

@@ -60,23 +60,23 @@ public class MenuPanel : BaseUI
     {
         MusicAndSound.PlayMusic(InGameCollection.Startup.TitleSong);
 
-        GoldPanel gp = UI.Create(InGameCollection.UIHope2.Golds, GoldLocate) as GoldPanel;
+        GoldPanel gp = UI.Create(InGameCollection.UIRef.Golds, GoldLocate) as GoldPanel;
         gp.SetBG(true);
 
-        GemPanel gmp = UI.Create(InGameCollection.UIHope2.Gems, GemLocate) as GemPanel;
+        GemPanel gmp = UI.Create(InGameCollection.UIRef.Gems, GemLocate) as GemPanel;
         gmp.SetBG(true);
 
-        UI.Create(InGameCollection.UIHope2.SettingButton, SettingLocate);
+        UI.Create(InGameCollection.UIRef.SettingButton, SettingLocate);
 
-        ShopButton sp = UI.Create(InGameCollection.UIHope2.ShopButton, ShopLocate) as ShopButton;
+        ShopButton sp = UI.Create(InGameCollection.UIRef.ShopButton, ShopLocate) as ShopButton;
         sp.type = 0;
         sp.select = 1;
         sp.ChageButtonBG(0);
 
-        ArchriveButton ap = UI.Create(InGameCollection.UIHope2.ArchriveButton, ArchriveLocate) as ArchriveButton;
+        ArchriveButton ap = UI.Create(InGameCollection.UIRef.ArchriveButton, ArchriveLocate) as ArchriveButton;
         ArchrivementButton = ap.GetComponent<Button>();
 
-        UI.Create(InGameCollection.UIHope2.ScoreUsButton, ScoreUsLocate);
+        UI.Create(InGameCollection.UIRef.ScoreUsButton, ScoreUsLocate);
 
         Game.MoveWorldMenu = false;
 
@@ -90,7 +90,7 @@ public class MenuPanel : BaseUI
         for (int x = 0; x < 2; x++)
         {
             int worldN = x + 1;
-            WorldButton worldButton = UI.Create(InGameCollection.UIHope2.WorldButton, StartWorldLocate) as WorldButton;
+            WorldButton worldButton = UI.Create(InGameCollection.UIRef.WorldButton, StartWorldLocate) as WorldButton;
             worldButton.Setting(worldN);
             allWorldSelect.Add(worldButton);
         }

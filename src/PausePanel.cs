@@ -34,10 +34,10 @@ public class PausePanel : BaseUI
 
         Game.LoadSettingToggle();
 
-        UI.Create(InGameCollection.UIHope2.PauseMenu, MenuLocate);
-        UI.Create(InGameCollection.UIHope2.MusicPause, MusicLocate);
-        UI.Create(InGameCollection.UIHope2.SoundPause, SoundLocate);
-        UI.Create(InGameCollection.UIHope2.VibratePause, VibrateLocate);
+        UI.Create(InGameCollection.UIRef.PauseMenu, MenuLocate);
+        UI.Create(InGameCollection.UIRef.MusicPause, MusicLocate);
+        UI.Create(InGameCollection.UIRef.SoundPause, SoundLocate);
+        UI.Create(InGameCollection.UIRef.VibratePause, VibrateLocate);
     }
 
 
@@ -93,7 +93,7 @@ public class PausePanel : BaseUI
             Game.black.FadeChange += Wait4Shop;
             Game.State = Core.GameState.SELECT_WORLD;
             MusicAndSound.isMusicFadeOut = true;
-            Game.black.SetFade(UI.GetUIBG(InGameCollection.UIHope2.Fade2));
+            Game.black.SetFade(UI.GetUIBG(InGameCollection.UIRef.Fade2));
         }
         else
         {
@@ -101,9 +101,9 @@ public class PausePanel : BaseUI
             Game.State = GameState.PLAY;
             //Init Black
             if (Game.Mode == Core.PlayMode.STAGE)
-                Game.black.SetFade(UI.GetUIBG(InGameCollection.UIHope2.Fade), Game.StageBG);
+                Game.black.SetFade(UI.GetUIBG(InGameCollection.UIRef.Fade), Game.StageBG);
             else
-                Game.black.SetFade(UI.GetUIBG(InGameCollection.UIHope2.Fade), Game.ChallengeBG);
+                Game.black.SetFade(UI.GetUIBG(InGameCollection.UIRef.Fade), Game.ChallengeBG);
         }
 
         // The pause panel is destroyed right away; the cleanup handlers run later when the fade
@@ -132,7 +132,7 @@ public class PausePanel : BaseUI
 
     void createItemShop()
     {
-        UI.Create(InGameCollection.UIHope2.GeneralItemShop, true);
+        UI.Create(InGameCollection.UIRef.GeneralItemShop, true);
     }
 
     private void WaitDestroy()

@@ -43,7 +43,7 @@ public class WorldPlayPanel : BaseUI
         var gem = UI.Create(UIType.GEM_AMOUNT, GemLocate) as GemPanel;
         gem.SetBG(true);
 
-        var shop = UI.Create(Core.InGameCollection.UIHope2.ShopButton, ShopLocate) as ShopButton;
+        var shop = UI.Create(Core.InGameCollection.UIRef.ShopButton, ShopLocate) as ShopButton;
         shop.type = 0;
         shop.select = 1;
 

@@ -18,7 +18,7 @@ namespace Core {
                 SettingSoundToggle = 17, SettingVibrateToggle = 18, Menu = 19, SettingMoreGame = 20, Shop = 31;
         }
 
-        public static class UIHope2 {
+        public static class UIRef {
             public const int Golds = 3, ShopButton = 5, SettingButton = 6, ArchriveButton = 7, ScoreUsButton = 8, WorldButton = 10,
                 Fade = 14, PauseMenu = 19, MusicPause = 22, SoundPause = 23, VibratePause = 24, Fade2 = 30, Gems = 38, GeneralItemShop = 40;
         }

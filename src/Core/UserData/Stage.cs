@@ -878,7 +878,7 @@ namespace Core.UserData{
 					Game.black.FadeChange += GotoStart;
 					Game.State = GameState.PLAY;
 				}
-				AdsSetting.SetInterstitialAds (UI.GetUIBG (InGameCollection.UIHope2.Fade2));
+				AdsSetting.SetInterstitialAds (UI.GetUIBG (InGameCollection.UIRef.Fade2));
 			}
 			Time.timeScale = 1;
 			clearMoveStar ();
