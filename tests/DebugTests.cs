@@ -13,7 +13,7 @@ public class DebugTests : GameTest, System.IDisposable
         InGameCollection.StrDebuger.Clear();
     }
 
-    // Job 19: messages are dropped until the overlay is up; then it shows the ten latest, one a
+    // Messages are dropped until the overlay is up; then it shows the ten latest, one a
     // line, on the main camera, until it is destroyed.
     [Fact]
     public void OverlayShowsTheTenLatestMessages()

@@ -31,7 +31,7 @@ public class GraphicTests : GameTest, System.IDisposable
         return Engine.FindComponents<ParticleComponent>().Count(p => p.gameObject.activeInHierarchy);
     }
 
-    // Job 18: Startup's loop measures the frame rate. A slow reading while playing counts only
+    // Startup's loop measures the frame rate. A slow reading while playing counts only
     // when nothing holds the game (pause, blackboard, not started, tutorial); the fourth lowers
     // the graphics one step.
     [Fact]

@@ -52,7 +52,7 @@ public class MenuTests : GameTest
         return layer;
     }
 
-    // Job 2: the strip holds worlds 1 and 2 and opens on the saved choice with the locked one shut,
+    // The strip holds worlds 1 and 2 and opens on the saved choice with the locked one shut,
     // the character in use leads the row of owned ones, the counters show the balance, and back
     // asks before quitting.
     [Fact]
@@ -119,7 +119,7 @@ public class MenuTests : GameTest
         Assert.IsType<MenuPanel>(Game.curUI);
     }
 
-    // Jobs 1 and 17: the boot takes the saved settings, language and character, makes the
+    // The boot takes the saved settings, language and character, makes the
     // blackboard and fades it out, mutes the title song as saved, and schedules the three
     // reminders in the saved language.
     [Fact]

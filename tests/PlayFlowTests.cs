@@ -11,7 +11,7 @@ public class PlayFlowTests : GameTest
         return string.Join(" ", Stage.ObstructBlocks.Values.Select(b => b.GetType().Name + b.id + string.Concat(b.StartLocate)));
     }
 
-    // Job 7: the pause button (and a lost focus) freezes the stage; its toggles set the music, resume
+    // The pause button (and a lost focus) freezes the stage; its toggles set the music, resume
     // goes on, Restart replays the same seeded stage from zero, and the menu leaves for the stage
     // list, saving the floor reached.
     [Fact]
@@ -49,7 +49,7 @@ public class PlayFlowTests : GameTest
         Assert.Equal(7, Game.GetNonEndlessLastDeep());
     }
 
-    // Job 8: a fall off the stage stops it and offers a revive for a gem (no video: no ad is
+    // A fall off the stage stops it and offers a revive for a gem (no video: no ad is
     // ready) or giving up; the revive puts the player back two floors deeper, and giving up
     // before the item shop's tutorial step replays the stage.
     [Fact]
@@ -103,7 +103,7 @@ public class PlayFlowTests : GameTest
         Assert.True(Game.curRevive.stopTime);
     }
 
-    // Job 9: a clear shows the win with the stars earned and their grade, counts the coins up to
+    // A clear shows the win with the stars earned and their grade, counts the coins up to
     // the score, shares, and Next plays the following stage.
     [Fact]
     public void ResultsShowStarsGradeAndCoinsThenNext()

@@ -31,7 +31,7 @@ public class SettingTests : GameTest
         return locate.GetChild(0).GetComponent<T>();
     }
 
-    // Job 12: the toggles show the saved settings and save what the player flips (music's
+    // The toggles show the saved settings and save what the player flips (music's
     // setting is the inverse of its mute), the more-games button opens the store, and back
     // returns to the menu.
     [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 
 public class StageTests : GameTest
 {
-    // Job 5: an open stage's button starts its seeded stage; a tap scores the block's cells, the
+    // An open stage's button starts its seeded stage; a tap scores the block's cells, the
     // fall deepens the floor, and landing on the ground clears it: best floor and coins are saved
     // and the next stage opens.
     [Fact]
@@ -47,7 +47,7 @@ public class StageTests : GameTest
         Assert.IsType<EndGamePanel>(Game.curUI);
     }
 
-    // Job 6: the challenge button plays an endless stage through the item shop; giving up after a
+    // The challenge button plays an endless stage through the item shop; giving up after a
     // fall shows the failed result, and the floor reached is the best and last, shown on the list.
     [Fact]
     public void ChallengeRunsEndlessAndKeepsItsBestFloor()

@@ -9,7 +9,7 @@ public class TutorialTests : GameTest
 {
     static TutorialComponent Tutor { get { return InGameCollection.Startup.tutor; } }
 
-    // Job 13: the first run points the hand at world 1, then stage 1; there only the shown blocks
+    // The first run points the hand at world 1, then stage 1; there only the shown blocks
     // can be tapped, first block 0, then the star block, and landing ends the first step.
     [Fact]
     public void FirstRunLeadsToStageOneWhereOnlyTheShownBlocksTap()

@@ -19,7 +19,7 @@ public class WorldTests : GameTest, System.IDisposable
         return MenuScene.Children<WorldButton>(menu.StartWorldLocate)[world - 1];
     }
 
-    // Job 4: a world's button fades to its stage list. Stages open up to the one after the last
+    // A world's button fades to its stage list. Stages open up to the one after the last
     // cleared, with their stars; the challenge opens at 20 stars and shows the best floor.
     [Theory]
     [InlineData(19, false)]
@@ -65,7 +65,7 @@ public class WorldTests : GameTest, System.IDisposable
         Assert.Equal("42", panel.ChallengeText.text);
     }
 
-    // Job 3: a locked world's button offers its price; paying it in coins or gems (all the player
+    // A locked world's button offers its price; paying it in coins or gems (all the player
     // has) charges it, saves the world open, enables its button and closes the offer.
     [Theory]
     [InlineData(false)]
