@@ -20,6 +20,12 @@ public class GroundComponent : MonoBehaviour
         // Stops any earlier end sequence and clears the fade handlers it added, so GotoResult does
         // not run twice.
         CancelEnd();
+        StartWin();
+    }
+
+    // Starts the end, shows the win effect at the player and stops the clock.
+    void StartWin()
+    {
         endCoroutine = StartCoroutine(End());
 
         GameObject fx = GameObject.Instantiate(Core.InGameCollection.CharWin);
@@ -54,19 +60,7 @@ public class GroundComponent : MonoBehaviour
                 Core.GraphicLimited.AddNewFX(Core.InGameCollection.touchParticle, coll.contacts[i].point, 0);
             }
 
-            endCoroutine = StartCoroutine(End());
-
-            GameObject fx = GameObject.Instantiate(Core.InGameCollection.CharWin);
-            Object.Destroy(fx, 1.834f);
-
-            var tempPos = Core.UserData.Stage.PlayerBlocks.obj.transform.position;
-            tempPos.z = -2;
-            fx.transform.position = tempPos;
-
-            if (Core.Game.curUI is PlayPanel)
-            {
-                (Core.Game.curUI as PlayPanel).StopTime();
-            }
+            StartWin();
         }
     }
 
